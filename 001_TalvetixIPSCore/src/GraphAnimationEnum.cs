@@ -1,0 +1,8 @@
+namespace Talvetix.IPS.Core
+{
+    public enum GraphAnimationEnum
+    {
+        Default = 0,
+        Point = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace Talvetix.IPS.Core
+{
+    public interface IInstanceCorrelationService
+    {
+        byte GetNextInstanceId();
+    }
+}

@@ -1,0 +1,29 @@
+using System.Globalization;
+using Talvetix.IPS.Core.Models.Domain;
+using MvvmCross.Core.ViewModels;
+
+namespace Talvetix.IPS.Core.Models.VO.Tiles
+{
+    public class ZAxisTileVO : AxisTileVO
+    {
+        /// <summary>
+        /// A null reading shows only "no data"; otherwise the Z axis vibration and its local date
+        /// and time are shown.
+        /// </summary>
+        public ZAxisTileVO(BeaconIIReading reading, MvxCommand command)
+            : base("Tile.ZAxis")
+        {
+            Command = command;
+            if (reading == null)
+            {
+                Value1 = TextSource.GetText("Tile.NoData");
+                return;
+            }
+            var localTime = reading.ReadingDateTime.ToLocalTime();
+            Value1 = GetFormattedVibration(reading.ZAxisVibration);
+            Value2 = localTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.ShortDatePattern);
+            Value3 = localTime.ToString(CultureInfo.CurrentUICulture.DateTimeFormat.ShortTimePattern);
+            SetLabelText();
+        }
+    }
+}

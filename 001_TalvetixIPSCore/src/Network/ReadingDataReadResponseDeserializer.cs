@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+
+namespace Talvetix.IPS.Core.Network
+{
+    /// <summary>
+    /// Decodes a stream of fixed-size history records, reading until fewer bytes than one record
+    /// remain.
+    /// </summary>
+    public class ReadingDataReadResponseDeserializer : DataPacketDeserializer<ReadingDataPayload>
+    {
+        protected override void DeserializeData(DataPacketReader reader, ReadingDataPayload message)
+        {
+            switch (message.DeviceType)
+            {
+                case BeaconTypeEnum.BeaconII:
+                    DeserializeBeacon2(reader, message);
+                    break;
+
+                case BeaconTypeEnum.SealBeacon:
+                    DeserializeSealBeacon(reader, message);
+                    break;
+
+                default:
+                    throw new NotSupportedException(message.DeviceType.ToString());
+            }
+        }
+
+        private void DeserializeBeacon2(DataPacketReader reader, ReadingDataPayload message)
+        {
+            // Must equal the bytes read below (1+4+1+1+1+2+4 = 14), or records desync; a trailing
+            // partial record is dropped silently.
+            const int sizeOfeReading = 14;
+
+            while (reader.CanReadBytes(sizeOfeReading))
+            {
+                var eReading = new ReadingDataPayload.ReadingData();
+                eReading.ListIndex = reader.ReadByte();
+                eReading.Timestamp = reader.ReadUInt32();
+                // Battery voltage is not on the wire; it is derived from the timestamp, e.g. 125 %
+                // 60 = 5, so it always falls in 0 to 59.
+                eReading.BatteryVoltage = Convert.ToByte(eReading.Timestamp % 60);
+                eReading.XAxisVibrationData = reader.ReadByte();
+                eReading.YAxisVibrationData = reader.ReadByte();
+                eReading.ZAxisVibrationData = reader.ReadByte();
+                eReading.TemperatureData = reader.ReadInt16();
+                eReading.RuntimeValue = reader.ReadUInt32();
+                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(eReading);
+            }
+        }
+
+        private void DeserializeSealBeacon(DataPacketReader reader, ReadingDataPayload message)
+        {
+            // 1+4+1+2+2+2 = 12 bytes per seal record.
+            const int sizeOfeReading = 12;
+
+            while (reader.CanReadBytes(sizeOfeReading))
+            {
+                var eReading = new ReadingDataPayload.ReadingData();
+                eReading.ListIndex = reader.ReadByte();
+                eReading.Timestamp = reader.ReadUInt32();
+                eReading.BatteryVoltage = Convert.ToByte(eReading.Timestamp % 60);
+                eReading.YAxisVibrationData = reader.ReadByte();
+                eReading.PressureData = reader.ReadUInt16();
+                eReading.PresenceOfLiquidData = reader.ReadUInt16();
+                eReading.TemperatureData = reader.ReadInt16();
+                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(eReading);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Talvetix.IPS.Core
+{
+        public enum RefreshDetailEnum
+    {
+        Stop = 0,
+        Start = 1
+    }
+}
