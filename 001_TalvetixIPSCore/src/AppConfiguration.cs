@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Talvetix.IPS.Core.Beacon;
 using Plugin.BLE.Abstractions.Contracts;
 
 namespace Talvetix.IPS.Core

@@ -21,6 +21,9 @@ namespace Talvetix.IPS.Core
         // Pairing issues
         PairingWrongCode = 8,
         PairingLostConnection = 9,
-        PairingOtherReasons = 10
+        PairingOtherReasons = 10,
+
+        // The device's Tam could not be used to connect
+        InvalidInitialTam = 11
     }
 }

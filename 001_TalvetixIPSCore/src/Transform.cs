@@ -28,7 +28,7 @@ namespace Talvetix.IPS.Core
 		/// </summary>
 		/// <param name="type">Type.</param>
 		/// <param name="value">Value.</param>
-		public static double FromRawToUnit(VelocityTypeEnum type, ushort value, int precision = 2) {
+		public static double FromRawToUnit(this VelocityTypeEnum type, ushort value, int precision = 2) {
 			switch(type){
 			case VelocityTypeEnum.Velocity :
                     return DataValueConverter.ToDecimalValue(value, precision);
@@ -106,7 +106,7 @@ namespace Talvetix.IPS.Core
         /// <summary>
         /// Converts the seconds to hours using integer division.
         /// </summary>
-		public static int FromSecondsToHours(uint seconds) {
+		public static int FromSecondsToHours(this uint seconds) {
 			return (int) (seconds / 60 / 60);
 		}
 
@@ -187,7 +187,7 @@ namespace Talvetix.IPS.Core
 		/// is a runtime error; red with green a prior error. All off maps to NoError, and green
 		/// alone does too.
 		/// </summary>
-		public static AlarmStatusEnum FromRawToAlarmEnum(byte redLedStatus, byte yellowLedStatus, byte greenLedStatus)
+		public static AlarmStatusEnum FromRawToAlarmEnum(this byte redLedStatus, byte yellowLedStatus, byte greenLedStatus)
 		{
 			var toReturn = AlarmStatusEnum.NoError;
 

@@ -2,6 +2,9 @@ using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Network;
 using MvvmCross.Platform;
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Talvetix.IPS.Core.Extensions
 {
@@ -100,6 +103,14 @@ namespace Talvetix.IPS.Core.Extensions
                 return ResultEnum.Success;
             }
             return ResultEnum.Failure;
+        }
+
+        /// <summary>
+        /// Success when every task ran to completion; otherwise, Failure.
+        /// </summary>
+        public static ResultEnum ToResult(this IEnumerable<Task> tasks)
+        {
+            return tasks.All(t => t.Status == TaskStatus.RanToCompletion).ToResult();
         }
 
         /// <summary>

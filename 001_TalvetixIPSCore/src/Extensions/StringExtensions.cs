@@ -1,4 +1,5 @@
 using System;
+using Talvetix.IPS.Core.Models.VO;
 namespace Talvetix.IPS.Core.Extensions
 {
     public static class StringExtensions
@@ -14,6 +15,24 @@ namespace Talvetix.IPS.Core.Extensions
             // Culture-aware and case-insensitive. A blank query never matches, and a null value
             // throws.
             return !string.IsNullOrWhiteSpace(query) && value.IndexOf(query, StringComparison.CurrentCultureIgnoreCase) >= 0;
+        }
+
+        /// <summary>
+        /// The placeholder item of a selection list has the id SELECT; a real item never does.
+        /// </summary>
+        public static bool IsDefaultCustomerId(this string id)
+        {
+            return id == ItemVO.SELECT;
+        }
+
+        public static bool IsDefaultPlantId(this string id)
+        {
+            return id == ItemVO.SELECT;
+        }
+
+        public static bool IsDefaultUnitId(this string id)
+        {
+            return id == ItemVO.SELECT;
         }
     }
 }

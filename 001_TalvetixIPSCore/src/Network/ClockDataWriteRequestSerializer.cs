@@ -12,7 +12,7 @@ namespace Talvetix.IPS.Core.Network
             ((BinaryWriter) writer).Write((byte) 8);
             // Goes through DataPacketWriter, unlike the byte writes, which are cast to
             // BinaryWriter.
-            writer.Write((ushort) OperationCodeEnum.SetClockWrite);
+            writer.Write((ushort) OperationCodeEnum.WriteClockData);
             ((BinaryWriter) writer).Write(message.InstanceID);
         }
 

@@ -5,7 +5,7 @@ namespace Talvetix.IPS.Core.Network
     public class CommandRequest : DataMessage
     {
         public CommandRequest()
-            : this(OperationCodeEnum.None)
+            : this(OperationCodeEnum.Unknown)
         {
         }
 
@@ -27,7 +27,7 @@ namespace Talvetix.IPS.Core.Network
         /// </summary>
         public static CommandRequest ForReadingData(byte days)
         {
-            return new CommandRequest(OperationCodeEnum.WriteDataTransferRequest, days);
+            return new CommandRequest(OperationCodeEnum.ConfirmReadingData, days);
         }
 
         public static CommandRequest ForReadingDataSuccess()
@@ -35,7 +35,7 @@ namespace Talvetix.IPS.Core.Network
             // Both values must remain ushort so that each is encoded as 2 bytes.
             ushort hsn = 0;
             ushort exponentialHsn = 0;
-            return new CommandRequest(OperationCodeEnum.WriteDataTransferRequest,
+            return new CommandRequest(OperationCodeEnum.ConfirmReadingData,
                 hsn,
                 exponentialHsn,
                 Convert.ToByte(ResultCodeEnum.Success));
@@ -45,7 +45,7 @@ namespace Talvetix.IPS.Core.Network
         {
             ushort hsn = 0;
             ushort exponentialHsn = 0;
-            return new CommandRequest(OperationCodeEnum.WriteDataTransferRequest,
+            return new CommandRequest(OperationCodeEnum.ConfirmReadingData,
                 hsn,
                 exponentialHsn,
                 Convert.ToByte(ResultCodeEnum.Failure));
@@ -54,7 +54,7 @@ namespace Talvetix.IPS.Core.Network
         public static CommandRequest ToResetPresenceOfLiquid()
         {
             ushort presenceOfLiquidReset = 1;
-            return new CommandRequest(OperationCodeEnum.WritePresenceOfLiquidResetRequest,
+            return new CommandRequest(OperationCodeEnum.ResetPresenceOfLiquid,
                 presenceOfLiquidReset);
         }
 
@@ -67,14 +67,14 @@ namespace Talvetix.IPS.Core.Network
             {
                 var macBytes = macAddress.ToMacAddressBytes();
                 var pairingBytes = pairingCode.ToPairingCodeBytes();
-                return new CommandRequest(OperationCodeEnum.WritePairingDeviceRequest,
+                return new CommandRequest(OperationCodeEnum.Pairing,
                     macBytes, pairingBytes);
             }
             else
             {
                 var macBytes = macAddress.ToMacAddressBytes();
                 var pairingValue = pairingCode.ToPairingCode();
-                return new CommandRequest(OperationCodeEnum.WritePairingDeviceRequest,
+                return new CommandRequest(OperationCodeEnum.Pairing,
                     macBytes, pairingValue);
             }
         }

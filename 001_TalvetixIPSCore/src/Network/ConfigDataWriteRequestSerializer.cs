@@ -15,7 +15,7 @@ namespace Talvetix.IPS.Core.Network
             // The declared length is fixed at 19 regardless of device type or firmware.
             byte messageLength = 19;
             ((BinaryWriter)writer).Write(messageLength);
-            writer.Write((ushort)OperationCodeEnum.SetConfigurationWrite);
+            writer.Write((ushort)OperationCodeEnum.WriteConfigData);
             ((BinaryWriter)writer).Write(message.InstanceID);
         }
 

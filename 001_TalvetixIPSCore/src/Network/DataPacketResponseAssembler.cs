@@ -244,11 +244,11 @@ namespace Talvetix.IPS.Core.Network
                     // IMPORTANT: Remove these header bytes only in the first packet of the sequence
                     if (status.Packet.IsFirst() && ( _commitBuffer.Count == 0 ) && ( _batchBuffer.Count == 0 ))
                     {
-                        packetBytes = status.Packet.GetDataBytes(ignoreBeginOfSequence: false);
+                        packetBytes = status.Packet.GetDataBytes(skipLeadingNetworkBytes: false);
                     }
                     else
                     {
-                        packetBytes = status.Packet.GetDataBytes();
+                        packetBytes = status.Packet.GetDataBytes(skipLeadingNetworkBytes: true);
                     }
 
                     _batchBuffer.AddRange(packetBytes);

@@ -13,7 +13,7 @@ namespace Talvetix.IPS.Core.Network
         {
             // This placeholder byte is replaced by the computed size byte.
             writer.Write((byte)6);
-            writer.Write((ushort)OperationCodeEnum.WriteRuntimeResetRequest);
+            writer.Write((ushort)OperationCodeEnum.WriteRuntimeReset);
             writer.Write(message.InstanceID); // FL-57
         }
 

@@ -3,10 +3,8 @@ using Talvetix.IPS.Core.Contracts.Network;
 using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Extensions;
 using Talvetix.IPS.Core.Messages;
-using Talvetix.IPS.Core.Messages.Args;
 using Talvetix.IPS.Core.Models.Data;
 using Talvetix.IPS.Core.Models.Domain;
-using Talvetix.IPS.Core.Models.Domain.Enums;
 using Talvetix.IPS.Core.Network.Response;
 using Talvetix.IPS.Core.Utilities;
 using System;
@@ -16,6 +14,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ExpressMapper.Extensions;
+using Talvetix.IPS.Core.Network;
+using Tam = Talvetix.IPS.Core.Models.Domain.Tam;
+using BeaconAlarm = Talvetix.IPS.Core.Models.Domain.BeaconAlarm;
+using DeviceType = Talvetix.IPS.Core.Models.Domain.DeviceType;
 
 namespace Talvetix.IPS.Core.Services
 {
@@ -265,7 +267,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> SaveBeaconConfigurationInternal<T>(T beacon, CancellationToken token) where T : BaseDevice
         {
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<ConfigDataPayload> response = new BLEPayloadResponse<ConfigDataPayload>();
 
             // Units are converted before the write, and this converted device, not the caller's,
@@ -291,7 +293,7 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(beacon);
 
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -308,7 +310,7 @@ namespace Talvetix.IPS.Core.Services
         {
             device = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(device);
 
-            Int64 radioId = device.Tam.RadioId;
+            string radioId = device.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(device, token, async (session) =>
@@ -343,7 +345,7 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<BeaconII>(beacon);
 
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -366,7 +368,7 @@ namespace Talvetix.IPS.Core.Services
         {
             device = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(device);
 
-            Int64 radioId = device.Tam.RadioId;
+            string radioId = device.Tam.RadioId;
             BLEPayloadResponse<ClockDataPayload> response = new BLEPayloadResponse<ClockDataPayload>();
 
             await ExecuteSession(device, token, async (session) =>
@@ -398,7 +400,7 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<SealBeacon>(beacon);
 
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -448,7 +450,7 @@ namespace Talvetix.IPS.Core.Services
             Stack<Task> tasks = new Stack<Task>();
             // Capacity 1 runs the device refreshes one after another, so only one session is
             // opened at a time.
-            TaskQueue taskQueue = new TaskQueue(capacity: 1);
+            TaskQueue taskQueue = new TaskQueue(quantity: 1);
 
             // Each discovered device gets at most 20 seconds, i.e. 20000 ms, before its own
             // refresh is cancelled.
@@ -508,7 +510,7 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<T>(beacon);
 
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<ReadingDataPayload> response = new BLEPayloadResponse<ReadingDataPayload>();
             ReadingsResult readingsResult = new ReadingsResult();
 
@@ -708,7 +710,7 @@ namespace Talvetix.IPS.Core.Services
             B beacon, 
             CancellationToken token) where B : BaseDevice
         {
-            Int64 radioId = beacon.Tam.RadioId;
+            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<B> response = new BLEPayloadResponse<B>();
 
             await ExecuteSession(beacon, token, async (session) =>

@@ -6,6 +6,7 @@ using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.ValueConverters;
 using MvvmCross.Localization;
 using PCLStorage;
+using FileAccess = PCLStorage.FileAccess;
 using Talvetix.IPS.Core.Models.Domain;
 using System.Threading;
 using System.Globalization;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using TalveTix.IPS.Data.Connection;
 using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Contracts.Data;
 using Talvetix.IPS.Core.Models.Data;

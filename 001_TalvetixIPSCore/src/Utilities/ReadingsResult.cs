@@ -20,5 +20,21 @@ namespace Talvetix.IPS.Core.Utilities
         public int BytesDownloaded { get; set; }
         public int TotalReadings { get; set; }
         public int NewReadings { get; set; }
+
+        /// <summary>
+        /// The download time in seconds, to one decimal.
+        /// </summary>
+        public string ToDownloadTime()
+        {
+            return SecondsToDownload.ToString("0.0");
+        }
+
+        /// <summary>
+        /// The transfer rate in bytes per second.
+        /// </summary>
+        public string ToTransferRate()
+        {
+            return (BytesDownloaded / SecondsToDownload).ToString("0");
+        }
     }
 }

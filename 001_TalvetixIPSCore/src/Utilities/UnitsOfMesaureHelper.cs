@@ -45,5 +45,13 @@ namespace Talvetix.IPS.Core.Utilities
 
             return device;
         }
+
+        /// <summary>
+        /// The same conversion for a caller that holds the device as its own type.
+        /// </summary>
+        public static T ConvertToBaseUnitIfNeeded<T>(T device) where T : BaseDevice
+        {
+            return (T)ConvertToBaseUnitIfNeeded((BaseDevice)device);
+        }
     }
 }

@@ -181,7 +181,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 Task.Run(async () =>
                 {
                     var token = LongRunningTask.StartActivity();
-                    fileName = await _exportService.ExportBeaconAlarmHistory("exportedBeaconAlarmHistory.csv", _beacon, token);
+                    fileName = await _exportService.ExportBeaconAlarmHistory("exportedBeaconAlarmHistory.csv", _beacon, token, true);
                     return ResultEnum.Success;
                 }), "BusyHint.ExportingData", null, true);
 
@@ -194,7 +194,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 Subject = string.Format(TextSource.GetText("DeviceAlarmViewModel.ExportSubject"), _beacon.TagName),
                 Body = TextSource.GetText("DeviceExportViewModel.Attached"),
                 ExportWith = TextSource.GetText("DeviceExportViewModel.ExportWith"),
-                ActionCode = (int)RequestCode.ExportCSV
+                ActionCode = (int)AppConfiguration.ShareActionCode.ShareReadings
             });
         }
 

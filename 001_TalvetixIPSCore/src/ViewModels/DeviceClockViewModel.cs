@@ -13,9 +13,7 @@ using Plugin.Settings;
 using PCLStorage;
 using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Utilities;
-using Talvetix.IPS.Core.Factories;
 using Talvetix.IPS.Core.Validations;
-using Talvetix.IPS.Localization.Common;
 using Talvetix.IPS.Core.Messages;
 using Talvetix.IPS.Core.Models.Domain;
 

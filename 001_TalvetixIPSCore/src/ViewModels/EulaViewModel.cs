@@ -1,6 +1,5 @@
 using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Extensions;
-using MvvmCross.Core.Navigation;
 using MvvmCross.Core.ViewModels;
 using System;
 

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
-using MvvmCross.Core.Navigation;
 
 namespace Talvetix.IPS.Core.ViewModels
 {

@@ -7,7 +7,6 @@ using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Messages;
 using Talvetix.IPS.Core.Models.Domain;
 using Talvetix.IPS.Core.Models.VO.Tiles;
-using Talvetix.IPS.Core.Models.VO.Devices;
 using Talvetix.IPS.Core.Utilities;
 
 namespace Talvetix.IPS.Core.ViewModels

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Talvetix.IPS.Core.Models.Domain;
 using Talvetix.IPS.Core.ViewModels;
 using Talvetix.IPS.Core.Models.VO.Graphs;
-using Talvetix.IPS.Core.Exceptions;
 using Talvetix.IPS.Core;
 using Talvetix.IPS.Core.Utilities;
 using Talvetix.IPS.Core.Graph;

@@ -1,5 +1,4 @@
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Core.Navigation;
 using System;
 using System.Threading.Tasks;
 using Talvetix.IPS.Core.Contracts.Services;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Talvetix.IPS.Core.Contracts.Services;
-using MvvmCross.Core.Navigation;
 
 namespace Talvetix.IPS.Core.ViewModels
 {

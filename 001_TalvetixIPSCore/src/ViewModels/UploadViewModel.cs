@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using Talvetix.IPS.Core.Models.Domain;
 using Talvetix.IPS.Core.Extensions;
 using Talvetix.IPS.Core.Models.IPS;
-using MvvmCross.Core.Navigation;
 using Talvetix.IPS.Core.Contracts.Services;
 
 namespace Talvetix.IPS.Core.ViewModels
@@ -214,7 +213,7 @@ namespace Talvetix.IPS.Core.ViewModels
 
                 return ResultEnum.Success;
 
-            }), msgParamKey: "BusyHint.GettingCustomers");
+            }), message: "BusyHint.GettingCustomers");
 
             // The customer list is assigned to the field without SetProperty, so the change is
             // raised here.
@@ -359,7 +358,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             // do not allow the default customer to select upload info
             if (value != null && !value.Id.IsDefaultCustomerId())
-                await ExecuteOperation(Task.Run(async () => { return await SetCustomer(value); }), msgParamKey: "BusyHint.GettingPlants");
+                await ExecuteOperation(Task.Run(async () => { return await SetCustomer(value); }), message: "BusyHint.GettingPlants");
             else
                 await SetCustomer(value);
         }
@@ -368,7 +367,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             // Don't allow the default plant to load units
             if (value != null && !value.Id.IsDefaultPlantId())
-                await ExecuteOperation(Task.Run(async () => { return await SetPlant(value); }), msgParamKey: "BusyHint.GettingUnits");
+                await ExecuteOperation(Task.Run(async () => { return await SetPlant(value); }), message: "BusyHint.GettingUnits");
             else
                 await SetPlant(value);
         }
@@ -377,7 +376,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             // Don't allow the default unit to load equipment
             if (value != null && !value.Id.IsDefaultUnitId())
-                await ExecuteOperation(Task.Run(async () => { return await SetUnit(value); }), msgParamKey: "BusyHint.GettingEquipment");
+                await ExecuteOperation(Task.Run(async () => { return await SetUnit(value); }), message: "BusyHint.GettingEquipment");
             else
                 await SetUnit(value);
         }

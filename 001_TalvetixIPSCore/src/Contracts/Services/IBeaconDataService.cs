@@ -5,6 +5,8 @@ using Talvetix.IPS.Core.Models.Domain;
 using Talvetix.IPS.Core.Models.VO;
 using Talvetix.IPS.Core.Models.VO.Graphs;
 using Talvetix.IPS.Core.Models.Data;
+using Tam = Talvetix.IPS.Core.Models.Domain.Tam;
+using BeaconAlarm = Talvetix.IPS.Core.Models.Domain.BeaconAlarm;
 
 namespace Talvetix.IPS.Core.Contracts.Services
 {
@@ -80,5 +82,14 @@ namespace Talvetix.IPS.Core.Contracts.Services
         /// </summary>
         Task<StatisticsVO> GetBeaconStatitics(int beaconId, TrendLineEnum type, double? minVibrationValue);
         Task<BatteryStatusEnum> GetLastBeaconReadingBatteryLevelOrDefault(int beaconId, bool useConversions);
+
+        /// <summary>
+        /// The snapshot is read from the beacon again only when the last refresh is old enough.
+        /// </summary>
+        Task SaveSnapshotLastRefreshDateTimeUtc(BaseDevice beacon);
+        Task<bool> ShouldRefreshSnapshot(BaseDevice beacon);
+
+        Task SaveMinimimValueForAveraging(int beaconId, double minimumValue);
+        Task<double> GetMinimimValueForAveraging(int beaconId);
     }
 }

@@ -44,9 +44,6 @@ namespace Talvetix.IPS.Core.Models.Mapping
             Mapper.Register<BeaconSnapshot, BeaconIISnapshot>();
             Mapper.Register<BeaconSnapshot, SealBeaconSnapshot>();
 
-            // This registers the BeaconReading to BeaconIIReading pair a second time, this time
-            // with no member rule for ReadingDateTime.
-            Mapper.Register<BeaconReading, BeaconIIReading>();
             Mapper.Register<Models.Data.BeaconAlarm, Domain.BeaconAlarm>();
 
             // -------------------------------------------

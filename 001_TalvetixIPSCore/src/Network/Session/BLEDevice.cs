@@ -239,12 +239,12 @@ namespace Talvetix.IPS.Core.Network.Session
 
         public async Task<BLEResponse> WriteClearAlarms(System.Threading.CancellationToken token)
         {
-            return await WriteCommand(OperationCodeEnum.ClearAlarms, token);
+            return await WriteCommand(OperationCodeEnum.ClearLastAlarmData, token);
         }
 
         public async Task<BLEResponse> WriteClearData(System.Threading.CancellationToken token)
         {
-            return await WriteCommand(OperationCodeEnum.ClearData, token);
+            return await WriteCommand(OperationCodeEnum.DeleteTimeSeriesData, token);
         }
 
         public async Task<BLEPayloadResponse<ConfigDataPayload>> ReadConfigData(System.Threading.CancellationToken token)

@@ -7,7 +7,7 @@ namespace Talvetix.IPS.Core.Models.VO.Tiles
     public class PresenceTileVO : TileVO
     {
         /// <summary>
-        /// The title says liquid only when the presence flag is LiquidPresent; any other flag shows
+        /// The title says liquid only when the presence flag is PresenceOfLiquid; any other flag shows
         /// the gas title.
         /// </summary>
         public PresenceTileVO(SealBeacon beacon, MvxCommand command)
@@ -15,7 +15,7 @@ namespace Talvetix.IPS.Core.Models.VO.Tiles
             Type = TileTypeEnum.SimpleData;
             Icon = TileIconEnum.Presence;
             Command = command;
-            if (beacon.PresenceAlarmFlag == PresenceAlarmFlag.LiquidPresent)
+            if (beacon.PresenceAlarmFlag == PresenceAlarmEnum.PresenceOfLiquid)
                 Title = TextSource.GetText("Tile.Presence.Liquid");
             else
                 Title = TextSource.GetText("Tile.Presence.Gas");

@@ -1,0 +1,67 @@
+using System.Linq;
+using System.Threading.Tasks;
+using MvvmCross.Platform;
+using Talvetix.IPS.Core.Contracts.Services;
+using Talvetix.IPS.Core.Models.Domain;
+using Talvetix.IPS.Core.Models.IPS;
+using Talvetix.IPS.Core.ViewModels;
+using Xunit;
+
+namespace Talvetix.IPS.Tests
+{
+    /// <summary>
+    /// The validation rules the pairing, login and upload forms rest on.
+    /// </summary>
+    public class ValidatorTests
+    {
+        public ValidatorTests()
+        {
+            AppFixture.InitializeApp();
+        }
+
+        [Fact]
+        public void PairingCodeMustNotBeEmpty()
+        {
+            var service = Mvx.Resolve<IPairBeaconValidationService>();
+            var model = new PairBeacon { PairingCode = "" };
+            service.SetModel(model);
+
+            var result = service.Validate();
+            Assert.False(result.IsValid);
+            Assert.Equal(AppFixture.Text("ErrorMessage.PairingCode"), result.Errors.Single().ErrorMessage);
+
+            model.PairingCode = "4711";
+            Assert.True(service.Validate().IsValid);
+        }
+
+        [Theory]
+        [InlineData("", "secret", "ErrorMessage.UserName")]
+        [InlineData("operator", " ", "ErrorMessage.Password")]
+        public void LoginFieldsMustNotBeEmpty(string userName, string password, string messageKey)
+        {
+            var service = Mvx.Resolve<ILoginIPSValidationService>();
+            service.SetModel(new LoginIPS { Credentials = new Credentials { UserName = userName, Password = password } });
+
+            var result = service.Validate();
+            Assert.False(result.IsValid);
+            Assert.Equal(AppFixture.Text(messageKey), result.Errors.Single().ErrorMessage);
+        }
+
+        [Fact]
+        public void UploadSelectionLeftOnThePlaceholderIsRefused()
+        {
+            var service = Mvx.Resolve<IUploadViewModelValidationService>();
+            var viewModel = new UploadViewModel(null, null, null, service, null);
+            viewModel.Init(1, Talvetix.IPS.Core.DeviceTypeEnum.BeaconII);
+            var selectionApplied = new TaskCompletionSource<bool>();
+            viewModel.PropertyChanged += (s, e) => selectionApplied.TrySetResult(true);
+
+            viewModel.Customer = Customer.GetSelectCustomer();
+            Assert.True(selectionApplied.Task.Wait(5000));
+
+            var messages = service.Validate().Errors.Select(e => e.ErrorMessage).Distinct().ToList();
+            Assert.Equal(new[] { "ErrorMessage.Customer", "ErrorMessage.Plant", "ErrorMessage.Unit", "ErrorMessage.Equipment" }.Select(AppFixture.Text), messages);
+            Assert.False(viewModel.CanUpload);
+        }
+    }
+}
