@@ -40,7 +40,7 @@ namespace Talvetix.IPS.Droid
 			var environment = JsonConvert.DeserializeObject<AppEnvironment>(new string(assetText.ToArray()));
 
 			// Only the Name field of the file is used; the platform is always Droid here.
-			SetEnvironment(environment.Name, PlatformEnum.Droid);
+			SetEnvironment(environment.Name, PlatformEnum.Android);
 		}
 	}
 }
