@@ -62,52 +62,6 @@ namespace BeaconRadio
         }
 
         /// <summary>
-        /// Decodes blocks exactly as the app's native decoder must (fewer than 8 trailing pad bits of
-        /// a block are ignored).
-        /// </summary>
-        public static byte[] Decompress(byte[] blocks)
-        {
-            var output = new List<byte>();
-            var index = 0;
-            while (index < blocks.Length)
-            {
-                var size = Math.Min(blocks[index++], blocks.Length - index);
-                var window = new byte[WindowSize];
-                var head = 0;
-                var bitPosition = index * 8;
-                var bitEnd = (index + size) * 8;
-                while (bitEnd - bitPosition >= 9)
-                {
-                    if (ReadBits(blocks, ref bitPosition, 1) == 1)
-                    {
-                        var value = (byte)ReadBits(blocks, ref bitPosition, 8);
-                        window[head++ & 0xFF] = value;
-                        output.Add(value);
-                        continue;
-                    }
-
-                    if (bitEnd - bitPosition < 12)
-                    {
-                        break;
-                    }
-
-                    var distance = ReadBits(blocks, ref bitPosition, 8) + 1;
-                    var length = ReadBits(blocks, ref bitPosition, 4) + 1;
-                    for (var i = 0; i < length; i++)
-                    {
-                        var value = window[(head - distance) & 0xFF];
-                        window[head++ & 0xFF] = value;
-                        output.Add(value);
-                    }
-                }
-
-                index += size;
-            }
-
-            return output.ToArray();
-        }
-
-        /// <summary>
         /// Longest match for data[position..] within the last 256 bytes; bytes before the block's
         /// start read as the zero-filled window.
         /// </summary>
@@ -138,17 +92,6 @@ namespace BeaconRadio
             }
 
             return bestLength;
-        }
-
-        private static int ReadBits(byte[] data, ref int bitPosition, int count)
-        {
-            var value = 0;
-            for (var i = 0; i < count; i++, bitPosition++)
-            {
-                value = (value << 1) | ((data[bitPosition >> 3] >> (7 - (bitPosition & 7))) & 1);
-            }
-
-            return value;
         }
 
         private sealed class BitWriter

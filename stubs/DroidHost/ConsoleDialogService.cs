@@ -1,6 +1,7 @@
 // Part of DroidHost, the stand-in for the Android platform: the app's dialogs, which 002's
 // DialogService shows as Android alert dialogs, printed on the console and answered by the next
 // line (yes, no or an item number).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -17,10 +18,12 @@ namespace Talvetix.IPS.DroidHost
     public class ConsoleDialogService : IDialogService
     {
         private readonly ConsolePresenter _presenter;
+        private readonly Action _turnBluetoothOn;
 
-        public ConsoleDialogService(ConsolePresenter presenter)
+        public ConsoleDialogService(ConsolePresenter presenter, Action turnBluetoothOn)
         {
             _presenter = presenter;
+            _turnBluetoothOn = turnBluetoothOn;
         }
 
         public IMvxLanguageBinder TextSource
@@ -56,14 +59,19 @@ namespace Talvetix.IPS.DroidHost
         }
 
         /// <summary>
-        /// The yes answer stands for opening the system's Bluetooth settings.
+        /// The yes answer stands for opening the system's Bluetooth settings, where the user turns
+        /// Bluetooth on.
         /// </summary>
         public Task ShowBLEDialog(DialogConfiguration configuration)
         {
             var options = new List<DialogOption>();
             if (configuration.YesLabel != null)
             {
-                options.Add(new DialogOption("yes", TextSource.GetText(configuration.YesLabel), () => _presenter.Write("[opens the Bluetooth settings]")));
+                options.Add(new DialogOption("yes", TextSource.GetText(configuration.YesLabel), () =>
+                {
+                    _presenter.Write("[opens the Bluetooth settings and turns Bluetooth on]");
+                    _turnBluetoothOn();
+                }));
             }
 
             if (configuration.NoLabel != null)

@@ -85,7 +85,7 @@ namespace Talvetix.IPS.DroidHost
             // What 002's Setup.InitializeIoC registers; the Android-only services get console ones.
             Mvx.RegisterType<IAppVersionService, ConsoleAppVersionService>();
             Mvx.RegisterSingleton<IDatabaseConnectionFactory>(() => new DatabaseConnectionFactory());
-            Mvx.RegisterSingleton<IDialogService>(() => new ConsoleDialogService(presenter));
+            Mvx.RegisterSingleton<IDialogService>(() => new ConsoleDialogService(presenter, () => _radio.Bluetooth.SetOn(true)));
             Mvx.RegisterSingleton<ISharingService>(() => new ConsoleSharingService(presenter));
             Mvx.RegisterSingleton<ICompressionService>(() => new CompressionService());
             Mvx.RegisterType<IFileService, FileService>();

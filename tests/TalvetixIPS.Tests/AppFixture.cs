@@ -2,8 +2,6 @@ using MvvmCross.Platform;
 using Talvetix.IPS.Core;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Talvetix.IPS.Tests
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Talvetix.IPS.Tests
@@ -18,9 +19,49 @@ namespace Talvetix.IPS.Tests
 
         public string Home { get; private set; }
 
+        /// <summary>
+        /// DroidHost's options for the next start, e.g. --bluetooth-off.
+        /// </summary>
+        public string[] Options { get; set; } = new string[0];
+
         public string Database
         {
             get { return Path.Combine(Home, "Documents", "insight.db3"); }
+        }
+
+        /// <summary>
+        /// The lines of a first start that accept the EULA and finish the tutorial.
+        /// </summary>
+        public static string[] Welcome()
+        {
+            return new[] { "AcceptCommand", "TutorialCompletedCommand" };
+        }
+
+        /// <summary>
+        /// A first start that pairs a simulated beacon (0 the BeaconII, code 1234; 1 the
+        /// SealBeacon, code 5678), leaves its configuration as it is and opens its details
+        /// (screens 1 to 9).
+        /// </summary>
+        public static string[] Pair(int device, string code)
+        {
+            return Welcome().Concat(new[]
+            {
+                "SelectedFilter = FilterSelections[0]",
+                "ShowDeviceDetailCommand DeviceSummaryList[" + device + "]",
+                "PairingCode = " + code,
+                "SaveCommand",
+                "SaveCommand",
+                "back",
+                "ShowDeviceDetailCommand DeviceSummaryList[" + device + "]"
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// Starts the app with the lines; screen i is what line i printed (screen 0 the start).
+        /// </summary>
+        public string[] Screens(string[] first, params string[] then)
+        {
+            return Start(first.Concat(then).ToArray()).Split("\n> ");
         }
 
         /// <summary>
@@ -36,6 +77,11 @@ namespace Talvetix.IPS.Tests
                 UseShellExecute = false
             };
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "DroidHost.dll"));
+            foreach (var option in Options)
+            {
+                start.ArgumentList.Add(option);
+            }
+
             start.Environment["HOME"] = Home;
 
             using (var process = Process.Start(start))

@@ -106,7 +106,9 @@ namespace Talvetix.IPS.Core.Services
             var tam = beacon.Tams.Single();
             tam.TamId = tamId;
 
-            beacon.CreateDateTime = DateTime.UtcNow;
+            // The beacon is created with the refresh that paired it, so it is never newer than its
+            // last update.
+            beacon.CreateDateTime = beacon.UpdateDateTime;
             beacon.BeaconSnapshot.CreateDateTime = beacon.CreateDateTime;
             beacon.BeaconSnapshot.UpdateDateTime = beacon.UpdateDateTime;
 

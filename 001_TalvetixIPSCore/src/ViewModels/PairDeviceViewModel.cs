@@ -143,11 +143,11 @@ namespace Talvetix.IPS.Core.ViewModels
                 DeviceTypeEnum type = LastResponse.Args.BeaconType;
                 if (type == DeviceTypeEnum.Seal)
                 {
-                    ShowViewModel<SealBeaconConfigurationViewModel>(new { beaconId = LastResponse.Args.BeaconId, fromPairDeviceModule = true });
+                    ShowViewModel<SealBeaconConfigurationViewModel>(new { beaconId = LastResponse.Args.BeaconId, isPairing = true });
                 }
                 else
                 {
-                    ShowViewModel<BeaconIIConfigurationViewModel>(new { beaconId = LastResponse.Args.BeaconId, fromPairDeviceModule = true });
+                    ShowViewModel<BeaconIIConfigurationViewModel>(new { beaconId = LastResponse.Args.BeaconId, isPairing = true });
                 }
             }
             else
