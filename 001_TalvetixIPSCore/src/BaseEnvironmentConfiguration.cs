@@ -109,7 +109,7 @@ namespace Talvetix.IPS.Core
         /// Name is parsed with ToEnvironment; a type outside the three cases leaves all URLs and
         /// credentials as previously set.
         /// </summary>
-        public void SetEnvironment(String name, PlatformEnum platform)
+        public void SetEnvironment(String name, PlatformEnum platform, String ipsBaseUrl = null)
         {
 			_type = name.ToEnvironment();
 			_platform = platform;
@@ -147,6 +147,12 @@ namespace Talvetix.IPS.Core
 
                 default:
                     break;
+            }
+
+            // A base URL given with the environment points the app at another IPS server.
+            if (!String.IsNullOrEmpty(ipsBaseUrl))
+            {
+                _ipsBaseUrl = ipsBaseUrl;
             }
         }
 

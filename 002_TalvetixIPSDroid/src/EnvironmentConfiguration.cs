@@ -39,8 +39,9 @@ namespace Talvetix.IPS.Droid
 
 			var environment = JsonConvert.DeserializeObject<AppEnvironment>(new string(assetText.ToArray()));
 
-			// Only the Name field of the file is used; the platform is always Droid here.
-			SetEnvironment(environment.Name, PlatformEnum.Android);
+			// The Name field picks the environment, and an optional IPSBaseUrl replaces its IPS
+			// server; the platform is always Android here.
+			SetEnvironment(environment.Name, PlatformEnum.Android, environment.IPSBaseUrl);
 		}
 	}
 }

@@ -40,11 +40,11 @@ namespace Talvetix.IPS.Tests
         /// <summary>
         /// A first start that pairs a simulated beacon (0 the BeaconII, code 1234; 1 the
         /// SealBeacon, code 5678), leaves its configuration as it is and opens its details
-        /// (screens 1 to 9).
+        /// (screens 1 to 9, after the lines given first).
         /// </summary>
-        public static string[] Pair(int device, string code)
+        public static string[] Pair(int device, string code, params string[] first)
         {
-            return Welcome().Concat(new[]
+            return Welcome().Concat(first).Concat(new[]
             {
                 "SelectedFilter = FilterSelections[0]",
                 "ShowDeviceDetailCommand DeviceSummaryList[" + device + "]",

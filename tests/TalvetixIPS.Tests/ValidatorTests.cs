@@ -48,7 +48,7 @@ namespace Talvetix.IPS.Tests
         }
 
         [Fact]
-        public void UploadSelectionLeftOnThePlaceholderIsRefused()
+        public async Task UploadSelectionLeftOnThePlaceholderIsRefused()
         {
             var service = Mvx.Resolve<IUploadViewModelValidationService>();
             var viewModel = new UploadViewModel(null, null, null, service, null);
@@ -57,7 +57,7 @@ namespace Talvetix.IPS.Tests
             viewModel.PropertyChanged += (s, e) => selectionApplied.TrySetResult(true);
 
             viewModel.Customer = Customer.GetSelectCustomer();
-            Assert.True(selectionApplied.Task.Wait(5000));
+            Assert.Same(selectionApplied.Task, await Task.WhenAny(selectionApplied.Task, Task.Delay(5000)));
 
             var messages = service.Validate().Errors.Select(e => e.ErrorMessage).Distinct().ToList();
             Assert.Equal(new[] { "ErrorMessage.Customer", "ErrorMessage.Plant", "ErrorMessage.Unit", "ErrorMessage.Equipment" }.Select(AppFixture.Text), messages);

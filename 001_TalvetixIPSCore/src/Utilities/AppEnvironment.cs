@@ -6,5 +6,10 @@ namespace Talvetix.IPS.Core.Utilities
     public class AppEnvironment
     {
         public string Name { get; set; }
+
+        /// <summary>
+        /// Optional: the IPS server's base URL, in place of the environment's own.
+        /// </summary>
+        public string IPSBaseUrl { get; set; }
     }
 }
