@@ -169,32 +169,14 @@ namespace Talvetix.IPS.Core.Services
         /// <summary>
         /// The beacon comes back in the user's units, with UnitOfMeasure saying which.
         /// </summary>
-        public async Task<BeaconII> GetBeaconIIById(int beaconId)
+        public Task<BeaconII> GetBeaconIIById(int beaconId)
         {
-            var beacon = await GetConvertedBeacon(beaconId);
-            if (beacon == null)
-            {
-                return null;
-            }
-
-            var result = beacon.Map<Beacon, BeaconII>();
-            result.Tam = beacon.Tams.Current();
-
-            return result;
+            return GetBeaconById<BeaconII>(beaconId);
         }
 
-        public async Task<SealBeacon> GetSealBeaconById(int beaconId)
+        public Task<SealBeacon> GetSealBeaconById(int beaconId)
         {
-            var beacon = await GetConvertedBeacon(beaconId);
-            if (beacon == null)
-            {
-                return null;
-            }
-
-            var result = beacon.Map<Beacon, SealBeacon>();
-            result.Tam = beacon.Tams.Current();
-
-            return result;
+            return GetBeaconById<SealBeacon>(beaconId);
         }
 
         public Task SaveBeacon(BeaconII beacon)
@@ -606,6 +588,20 @@ namespace Talvetix.IPS.Core.Services
         /// AppConfiguration.Graph.CustomDaysThreshold days, by day beyond. The bounds are local
         /// times, as the queries compare local times.
         /// </summary>
+        private async Task<T> GetBeaconById<T>(int beaconId) where T : BaseDevice
+        {
+            var beacon = await GetConvertedBeacon(beaconId);
+            if (beacon == null)
+            {
+                return null;
+            }
+
+            var result = beacon.Map<Beacon, T>();
+            result.Tam = beacon.Tams.Current();
+
+            return result;
+        }
+
         private Task<List<T>> GetTrendReadings<T>(int beaconId, TimeframeEnum timeframe, DateTime startDateTime, DateTime endDateTime,
             string groupByHour, string groupByDay, string groupByMonth) where T : class
         {
