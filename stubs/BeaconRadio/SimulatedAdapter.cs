@@ -177,17 +177,6 @@ namespace BeaconRadio
             DeviceDisconnected?.Invoke(this, new DeviceEventArgs { Device = simulated });
         }
 
-        /// <summary>Moves a beacon in or out of range; out of range drops its link with DeviceConnectionLost.</summary>
-        public void SetInRange(Guid id, bool inRange)
-        {
-            var device = Find(id);
-            device.Beacon.InRange = inRange;
-            if (!inRange)
-            {
-                LoseLink(device, "Device went out of range.");
-            }
-        }
-
         private SimulatedDevice Find(Guid id)
         {
             return _devices.FirstOrDefault(d => d.Id == id);

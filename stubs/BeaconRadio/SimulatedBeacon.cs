@@ -114,7 +114,7 @@ namespace BeaconRadio
             get { return _spec.Rssi; }
         }
 
-        /// <summary>Out of range: not found by scans, connections fail. Use SimulatedAdapter.SetInRange to drop a live link.</summary>
+        /// <summary>Out of range: not found by scans, connections fail.</summary>
         public bool InRange { get; set; }
 
         /// <summary>The beacon's clock: real UTC now plus its offset, in Unix seconds.</summary>

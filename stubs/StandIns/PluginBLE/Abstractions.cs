@@ -11,7 +11,6 @@ namespace Plugin.BLE.Abstractions
 {
     public enum AdvertisementRecordType
     {
-        Flags = 0x01,
         UuidsIncomplete128Bit = 0x06,
         UuidsComplete128Bit = 0x07,
         CompleteLocalName = 0x09,
