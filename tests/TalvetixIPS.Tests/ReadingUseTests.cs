@@ -32,6 +32,16 @@ namespace Talvetix.IPS.Tests
             Assert.InRange(vibration, 0.5, 25.4);
         }
 
+        [Fact]
+        public void LatestReadingTilesShowTheChosenUnits()
+        {
+            var screens = _app.Screens(DroidHostRun.Pair(BeaconTests.SealBeacon, "5678", "ShowSettingsCommand", "SetUnitOfMeasureCommand Metric", "SaveCommand", "back", "back"),
+                "DownloadBeaconReadingsCommand", "yes");
+
+            var pressure = double.Parse(Regex.Match(screens[16], @"LastData = \{ Pressure=(\S+),").Groups[1].Value, CultureInfo.InvariantCulture);
+            Assert.Contains("Title=Pressure, Label1=Value, Value1=" + pressure.ToString("0.0", CultureInfo.InvariantCulture) + " bar", screens[16]);
+        }
+
         [Theory]
         [InlineData(BeaconTests.BeaconII, "1234", "ShowXAxisTrendGraphCommand")]
         [InlineData(BeaconTests.SealBeacon, "5678", "ShowPressureTrendGraphCommand")]

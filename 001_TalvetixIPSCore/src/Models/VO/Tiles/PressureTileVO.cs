@@ -38,9 +38,8 @@ namespace Talvetix.IPS.Core.Models.VO.Tiles
         /// <returns></returns>
         private string GetFormattedPressure(double pressure)
         {
-            // Unlike temperature and vibration, pressure goes through the conversion manager
-            // before formatting, so the number matches the displayed units.
-            var formattedPressure = string.Format(_formatService.PressureFormat, _conversionManager.GetPressure(pressure));
+            // Like temperature and vibration, the reading is already in the displayed units.
+            var formattedPressure = string.Format(_formatService.PressureFormat, pressure);
             return string.Format("{0} {1}", formattedPressure, _conversionManager.PressureUnits);
         }
     }
