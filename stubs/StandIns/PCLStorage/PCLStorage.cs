@@ -119,11 +119,6 @@ namespace PCLStorage
 
         public LocalFolder(string path)
         {
-            if (string.IsNullOrEmpty(path))
-            {
-                throw new ArgumentException("The folder path is empty (is HOME set?).", nameof(path));
-            }
-
             _path = path;
         }
 
@@ -144,32 +139,15 @@ namespace PCLStorage
             return Task.FromResult(ExistenceCheckResult.NotFound);
         }
 
+        /// <summary>
+        /// ReplaceExisting empties a file that exists; OpenIfExists, the other option the app
+        /// uses, keeps it.
+        /// </summary>
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default(CancellationToken))
         {
             cancellationToken.ThrowIfCancellationRequested();
-            EnsureFolderExists();
             var fullPath = Combine(desiredName);
-
-            if (File.Exists(fullPath))
-            {
-                switch (option)
-                {
-                    case CreationCollisionOption.OpenIfExists:
-                        return Task.FromResult<IFile>(new LocalFile(fullPath));
-                    case CreationCollisionOption.ReplaceExisting:
-                        File.WriteAllBytes(fullPath, Array.Empty<byte>());
-                        return Task.FromResult<IFile>(new LocalFile(fullPath));
-                    case CreationCollisionOption.FailIfExists:
-                        throw new IOException("File already exists: " + fullPath);
-                    case CreationCollisionOption.GenerateUniqueName:
-                        fullPath = UniqueName(fullPath);
-                        break;
-                    default:
-                        throw new ArgumentOutOfRangeException(nameof(option));
-                }
-            }
-
-            using (new FileStream(fullPath, FileMode.CreateNew, System.IO.FileAccess.ReadWrite))
+            using (new FileStream(fullPath, option == CreationCollisionOption.ReplaceExisting ? FileMode.Create : FileMode.OpenOrCreate))
             {
             }
 
@@ -188,69 +166,20 @@ namespace PCLStorage
             return Task.FromResult<IFile>(new LocalFile(fullPath));
         }
 
+        /// <summary>
+        /// The app creates folders with OpenIfExists only: an existing folder is kept.
+        /// </summary>
         public Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default(CancellationToken))
         {
             cancellationToken.ThrowIfCancellationRequested();
-            EnsureFolderExists();
             var fullPath = Combine(desiredName);
-
-            if (Directory.Exists(fullPath))
-            {
-                switch (option)
-                {
-                    case CreationCollisionOption.OpenIfExists:
-                        return Task.FromResult<IFolder>(new LocalFolder(fullPath));
-                    case CreationCollisionOption.ReplaceExisting:
-                        Directory.Delete(fullPath, true);
-                        break;
-                    case CreationCollisionOption.FailIfExists:
-                        throw new IOException("Folder already exists: " + fullPath);
-                    case CreationCollisionOption.GenerateUniqueName:
-                        fullPath = UniqueName(fullPath);
-                        break;
-                    default:
-                        throw new ArgumentOutOfRangeException(nameof(option));
-                }
-            }
-
             Directory.CreateDirectory(fullPath);
             return Task.FromResult<IFolder>(new LocalFolder(fullPath));
         }
 
         private string Combine(string name)
         {
-            if (name == null)
-            {
-                throw new ArgumentNullException(nameof(name));
-            }
-
             return System.IO.Path.Combine(_path, name);
-        }
-
-        private void EnsureFolderExists()
-        {
-            if (!Directory.Exists(_path))
-            {
-                throw new DirectoryNotFoundException("Folder does not exist: " + _path);
-            }
-        }
-
-        /// <summary>
-        /// "a.txt" becomes "a (2).txt", "a (3).txt", ... until the name is free.
-        /// </summary>
-        private static string UniqueName(string fullPath)
-        {
-            var directory = System.IO.Path.GetDirectoryName(fullPath);
-            var name = System.IO.Path.GetFileNameWithoutExtension(fullPath);
-            var extension = System.IO.Path.GetExtension(fullPath);
-            for (int number = 2; ; number++)
-            {
-                var candidate = System.IO.Path.Combine(directory, name + " (" + number + ")" + extension);
-                if (!File.Exists(candidate) && !Directory.Exists(candidate))
-                {
-                    return candidate;
-                }
-            }
         }
     }
 
@@ -269,11 +198,6 @@ namespace PCLStorage
         public Task DeleteAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
             cancellationToken.ThrowIfCancellationRequested();
-            if (!File.Exists(_path))
-            {
-                throw new FileNotFoundException("File does not exist: " + _path, _path);
-            }
-
             File.Delete(_path);
             return Task.CompletedTask;
         }

@@ -24,8 +24,7 @@ namespace Plugin.Settings.Abstractions
         bool AddOrUpdateValue<T>(string key, T value);
 
         /// <summary>
-        /// The value stored under key as T, or defaultValue when there is none (or it does not
-        /// read as a T).
+        /// The value stored under key as T, or defaultValue when there is none.
         /// </summary>
         T GetValueOrDefault<T>(string key, T defaultValue = default(T));
 
@@ -74,7 +73,6 @@ namespace Plugin.Settings
 
         public bool AddOrUpdateValue<T>(string key, T value)
         {
-            CheckKey(key);
             if (value == null)
             {
                 lock (_lock)
@@ -107,7 +105,6 @@ namespace Plugin.Settings
 
         public T GetValueOrDefault<T>(string key, T defaultValue = default(T))
         {
-            CheckKey(key);
             JsonElement stored;
             lock (_lock)
             {
@@ -118,19 +115,11 @@ namespace Plugin.Settings
                 }
             }
 
-            try
-            {
-                return stored.Deserialize<T>(_jsonOptions);
-            }
-            catch (Exception ex) when (ex is JsonException || ex is NotSupportedException || ex is InvalidOperationException)
-            {
-                return ConvertPrimitive(stored, defaultValue);
-            }
+            return stored.Deserialize<T>(_jsonOptions);
         }
 
         public bool Contains(string key)
         {
-            CheckKey(key);
             lock (_lock)
             {
                 EnsureLoaded();
@@ -140,7 +129,6 @@ namespace Plugin.Settings
 
         public void Remove(string key)
         {
-            CheckKey(key);
             lock (_lock)
             {
                 EnsureLoaded();
@@ -161,57 +149,8 @@ namespace Plugin.Settings
             }
         }
 
-        private static void CheckKey(string key)
-        {
-            if (string.IsNullOrEmpty(key))
-            {
-                throw new ArgumentException("The settings key must not be empty.", nameof(key));
-            }
-        }
-
         /// <summary>
-        /// A stored number, bool or string read as another primitive type (e.g. a stored 2.0 read
-        /// as int); defaultValue when that does not work either.
-        /// </summary>
-        private static T ConvertPrimitive<T>(JsonElement stored, T defaultValue)
-        {
-            var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
-            object raw;
-            switch (stored.ValueKind)
-            {
-                case JsonValueKind.Number:
-                    raw = stored.GetDouble();
-                    break;
-                case JsonValueKind.String:
-                    raw = stored.GetString();
-                    break;
-                case JsonValueKind.True:
-                case JsonValueKind.False:
-                    raw = stored.GetBoolean();
-                    break;
-                default:
-                    return defaultValue;
-            }
-
-            try
-            {
-                if (target.IsEnum)
-                {
-                    return raw is string name
-                        ? (T)Enum.Parse(target, name, true)
-                        : (T)Enum.ToObject(target, Convert.ToInt64(raw, System.Globalization.CultureInfo.InvariantCulture));
-                }
-
-                return (T)Convert.ChangeType(raw, target, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException || ex is ArgumentException)
-            {
-                return defaultValue;
-            }
-        }
-
-        /// <summary>
-        /// Reads Settings.json on first use; a missing or unreadable file starts empty.
+        /// Reads Settings.json on first use; without the file the settings start empty.
         /// </summary>
         private void EnsureLoaded()
         {
@@ -221,11 +160,6 @@ namespace Plugin.Settings
             }
 
             var folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
-            if (string.IsNullOrEmpty(folder))
-            {
-                throw new InvalidOperationException("Settings: there is no Personal folder (is HOME set?).");
-            }
-
             _filePath = Path.Combine(folder, FileName);
             _values = new Dictionary<string, JsonElement>(StringComparer.Ordinal);
             if (!File.Exists(_filePath))
@@ -233,37 +167,13 @@ namespace Plugin.Settings
                 return;
             }
 
-            try
-            {
-                var loaded = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(_filePath), _jsonOptions);
-                if (loaded != null)
-                {
-                    foreach (var pair in loaded)
-                    {
-                        _values[pair.Key] = pair.Value;
-                    }
-                }
-            }
-            catch (JsonException ex)
-            {
-                Console.Error.WriteLine("Settings: ignoring unreadable " + _filePath + ": " + ex.Message);
-            }
+            _values = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(_filePath), _jsonOptions);
         }
 
-        /// <summary>
-        /// Writes all values to a temporary file and moves it over Settings.json.
-        /// </summary>
         private void Save()
         {
-            var directory = Path.GetDirectoryName(_filePath);
-            if (!string.IsNullOrEmpty(directory))
-            {
-                Directory.CreateDirectory(directory);
-            }
-
-            var temporary = _filePath + ".tmp";
-            File.WriteAllText(temporary, JsonSerializer.Serialize(_values, _jsonOptions));
-            File.Move(temporary, _filePath, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(_filePath));
+            File.WriteAllText(_filePath, JsonSerializer.Serialize(_values, _jsonOptions));
         }
     }
 }
