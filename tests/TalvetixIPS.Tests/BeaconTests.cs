@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -9,12 +10,17 @@ namespace Talvetix.IPS.Tests
     /// The beacon jobs, each through the app as DroidHost starts it, on the simulated beacons of
     /// stubs/BeaconRadio/beacons.json: scanning, Bluetooth off, pairing, unpairing, details.
     /// </summary>
-    public class BeaconTests
+    public class BeaconTests : IDisposable
     {
         public const int BeaconII = 0;
         public const int SealBeacon = 1;
 
         private readonly DroidHostRun _app = new DroidHostRun();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
 
         [Fact]
         public void ScanFindsTheBeaconsAndStops()
@@ -80,11 +86,16 @@ namespace Talvetix.IPS.Tests
     /// <summary>
     /// Readings on the beacon: download, clear, cancel, statistics.
     /// </summary>
-    public class BeaconReadingTests
+    public class BeaconReadingTests : IDisposable
     {
         private const int BeaconII = BeaconTests.BeaconII;
 
         private readonly DroidHostRun _app = new DroidHostRun();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
 
         [Fact]
         public void DownloadingStoredReadingsCountsThemAndShowsTheLatest()
@@ -117,12 +128,17 @@ namespace Talvetix.IPS.Tests
     /// <summary>
     /// What is written to the beacon: thresholds, advanced configuration, clock, alarm resets.
     /// </summary>
-    public class BeaconWriteTests
+    public class BeaconWriteTests : IDisposable
     {
         private const int BeaconII = BeaconTests.BeaconII;
         private const int SealBeacon = BeaconTests.SealBeacon;
 
         private readonly DroidHostRun _app = new DroidHostRun();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
 
         [Theory]
         [InlineData(BeaconII, "1234", "XAxisThreshold = 0.5")]

@@ -9,7 +9,7 @@ namespace Talvetix.IPS.Tests
     /// <summary>
     /// Runs the app from DroidHost, as the README starts it, with its own Personal folder.
     /// </summary>
-    public class DroidHostRun
+    public class DroidHostRun : IDisposable
     {
         public DroidHostRun()
         {
@@ -93,6 +93,14 @@ namespace Talvetix.IPS.Tests
                 Assert.True(process.WaitForExit(120000), "the app did not end");
                 return output.Result + error.Result;
             }
+        }
+
+        /// <summary>
+        /// Removes the run's Personal folder.
+        /// </summary>
+        public void Dispose()
+        {
+            Directory.Delete(Home, true);
         }
     }
 }

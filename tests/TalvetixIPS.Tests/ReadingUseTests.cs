@@ -11,9 +11,14 @@ namespace Talvetix.IPS.Tests
     /// What is done with downloaded readings and stored alarms, through the app as DroidHost
     /// starts it: CSV export, trend graphs, the stored alarms.
     /// </summary>
-    public class ReadingUseTests
+    public class ReadingUseTests : IDisposable
     {
         private readonly DroidHostRun _app = new DroidHostRun();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
 
         [Fact]
         public void ReadingsAreExportedAsCsvInTheChosenUnitsAndShared()

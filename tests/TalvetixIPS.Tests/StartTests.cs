@@ -10,9 +10,14 @@ namespace Talvetix.IPS.Tests
     /// The first jobs, each through the app as DroidHost starts it: upgrade, EULA, tutorial, the
     /// device list, settings, about and the Bluetooth statistics.
     /// </summary>
-    public class StartTests
+    public class StartTests : IDisposable
     {
         private readonly DroidHostRun _app = new DroidHostRun();
+
+        public void Dispose()
+        {
+            _app.Dispose();
+        }
 
         [Fact]
         public void FirstStartUpgradesThenShowsEulaTutorialAndTheDeviceList()

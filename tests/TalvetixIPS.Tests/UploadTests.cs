@@ -61,6 +61,7 @@ namespace Talvetix.IPS.Tests
         {
             _server.Kill();
             _server.Dispose();
+            _app.Dispose();
         }
     }
 }

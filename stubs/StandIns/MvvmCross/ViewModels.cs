@@ -181,7 +181,14 @@ namespace MvvmCross.Core.ViewModels
             _execute = execute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>
+        /// These commands can always run, so the event never fires.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute()
         {
@@ -216,7 +223,14 @@ namespace MvvmCross.Core.ViewModels
             _execute = execute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        /// <summary>
+        /// These commands can always run, so the event never fires.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute()
         {
