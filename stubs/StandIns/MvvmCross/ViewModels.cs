@@ -170,20 +170,10 @@ namespace MvvmCross.Core.ViewModels
     }
 
     /// <summary>
-    /// A command that runs an action.
+    /// What both commands share: they can always run, so CanExecuteChanged never fires.
     /// </summary>
-    public class MvxCommand : IMvxCommand
+    public abstract class MvxCommandBase
     {
-        private readonly Action _execute;
-
-        public MvxCommand(Action execute)
-        {
-            _execute = execute;
-        }
-
-        /// <summary>
-        /// These commands can always run, so the event never fires.
-        /// </summary>
         public event EventHandler CanExecuteChanged
         {
             add { }
@@ -197,7 +187,20 @@ namespace MvvmCross.Core.ViewModels
 
         public bool CanExecute(object parameter)
         {
-            return CanExecute();
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// A command that runs an action.
+    /// </summary>
+    public class MvxCommand : MvxCommandBase, IMvxCommand
+    {
+        private readonly Action _execute;
+
+        public MvxCommand(Action execute)
+        {
+            _execute = execute;
         }
 
         public void Execute()
@@ -214,32 +217,13 @@ namespace MvvmCross.Core.ViewModels
     /// <summary>
     /// A command that runs an action with a typed parameter.
     /// </summary>
-    public class MvxCommand<T> : IMvxCommand
+    public class MvxCommand<T> : MvxCommandBase, IMvxCommand
     {
         private readonly Action<T> _execute;
 
         public MvxCommand(Action<T> execute)
         {
             _execute = execute;
-        }
-
-        /// <summary>
-        /// These commands can always run, so the event never fires.
-        /// </summary>
-        public event EventHandler CanExecuteChanged
-        {
-            add { }
-            remove { }
-        }
-
-        public bool CanExecute()
-        {
-            return true;
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
         }
 
         public void Execute()
