@@ -43,7 +43,7 @@ namespace Talvetix.IPS.Tests
         }
 
         [Fact]
-        public void DeviceListIsFilteredAndSearchedByTagName()
+        public void DeviceListIsFilteredAndSearchedByTagNameAndTheSearchOutlastsAReload()
         {
             _app.Start("AcceptCommand", "TutorialCompletedCommand");
             Seed(10, "PUMP-7", DeviceTypeEnum.BeaconII, AlarmStatusEnum.CurrentError);
@@ -56,7 +56,8 @@ namespace Talvetix.IPS.Tests
                 "SelectedFilter = FilterSelections[3]",
                 "SelectedFilter = FilterSelections[0]",
                 "StartSearchingCommand",
-                "SearchQuery = seal");
+                "SearchQuery = seal",
+                "RefreshCommand");
             var screens = output.Split("> ");
 
             Assert.Contains("DeviceSummaryList (2)", screens[1]);
@@ -67,6 +68,8 @@ namespace Talvetix.IPS.Tests
             Assert.DoesNotContain("Paired=True", screens[4]);
             Assert.Contains("DeviceSummaryList (1)", screens[7]);
             Assert.Contains("TagName=SEAL-2", screens[7]);
+            Assert.Contains("DeviceSummaryList (1)", screens[8]);
+            Assert.Contains("TagName=SEAL-2", screens[8]);
         }
 
         [Fact]

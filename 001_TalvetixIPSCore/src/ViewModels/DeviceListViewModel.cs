@@ -313,9 +313,8 @@ namespace Talvetix.IPS.Core.ViewModels
         protected override async Task InitializeAsync()
         {
             _deviceList = await _dataService.GetDeviceSummaryList(_settingsService.DeviceListSummaryFilter);
-            // Passing null is harmless: with search off the query is ignored, and with search on
-            // the Search extension receives null.
-            SetDeviceListSummary(null);
+            // With search on, the active query filters the reloaded list.
+            SetDeviceListSummary(_searchQuery);
         }
 
         private ObservableCollection<DeviceListFilter> GetFilterSelections()
