@@ -158,12 +158,19 @@ namespace BeaconRadio
         }
 
         /// <summary>
+        /// Raised for each frame written to the beacon, so a host can tell that the app is talking
+        /// to it.
+        /// </summary>
+        public event Action FrameReceived;
+
+        /// <summary>
         /// Takes one frame written to the request characteristic; returns the notifications to send,
         /// in order (none while a split request is incomplete, and none for an acknowledgement that
         /// ends a reply).
         /// </summary>
         public IList<byte[]> Receive(byte[] frame)
         {
+            FrameReceived?.Invoke();
             lock (_lock)
             {
                 if (frame.Length < 5)

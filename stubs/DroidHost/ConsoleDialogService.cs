@@ -59,8 +59,8 @@ namespace Talvetix.IPS.DroidHost
         }
 
         /// <summary>
-        /// The yes answer stands for opening the system's Bluetooth settings, where the user turns
-        /// Bluetooth on.
+        /// The yes answer stands for opening the system's Bluetooth settings, which cover the screen
+        /// while the user turns Bluetooth on.
         /// </summary>
         public Task ShowBLEDialog(DialogConfiguration configuration)
         {
@@ -70,7 +70,9 @@ namespace Talvetix.IPS.DroidHost
                 options.Add(new DialogOption("yes", TextSource.GetText(configuration.YesLabel), () =>
                 {
                     _presenter.Write("[opens the Bluetooth settings and turns Bluetooth on]");
+                    _presenter.PauseTop();
                     _turnBluetoothOn();
+                    _presenter.ResumeTop();
                 }));
             }
 

@@ -75,6 +75,7 @@ namespace Talvetix.IPS.DroidHost
         public bool ShowViewModel(MvxViewModelRequest request)
         {
             var screen = new Screen();
+            PauseTop();
             lock (_lock)
             {
                 _screens.Add(screen);
@@ -98,6 +99,7 @@ namespace Talvetix.IPS.DroidHost
                 }
             }
 
+            ResumeTop();
             Touch();
             return true;
         }
@@ -110,19 +112,48 @@ namespace Talvetix.IPS.DroidHost
                 return false;
             }
 
+            Screen screen;
+            bool wasTop;
             lock (_lock)
             {
-                var screen = _screens.LastOrDefault(s => s.ViewModel == close.ViewModelToClose)
-                             ?? _screens.LastOrDefault(s => s.ViewModel == null);
-                if (screen != null)
+                screen = _screens.LastOrDefault(s => s.ViewModel == close.ViewModelToClose)
+                         ?? _screens.LastOrDefault(s => s.ViewModel == null);
+                wasTop = screen != null && screen == TopScreen;
+            }
+
+            if (screen == null)
+            {
+                Touch();
+                return true;
+            }
+
+            if (wasTop)
+            {
+                PauseTop();
+            }
+
+            lock (_lock)
+            {
+                Write("[close] " + close.ViewModelToClose.GetType().Name);
+                screen.Closed = true;
+                if (screen.ViewModel != null)
                 {
-                    Write("[close] " + close.ViewModelToClose.GetType().Name);
-                    screen.Closed = true;
-                    if (screen.ViewModel != null)
-                    {
-                        _screens.Remove(screen);
-                    }
+                    _screens.Remove(screen);
                 }
+            }
+
+            // BeaconIIDetailView.OnDestroy.
+            _context.Run(() =>
+            {
+                if (screen.ViewModel is BeaconIIDetailViewModel detail)
+                {
+                    detail.IsAutoRefreshOn = false;
+                }
+            });
+
+            if (wasTop)
+            {
+                ResumeTop();
             }
 
             Touch();
@@ -140,10 +171,83 @@ namespace Talvetix.IPS.DroidHost
             {
                 lock (_lock)
                 {
-                    return _screens.Where(s => s.ViewModel != null && !s.Closed).Select(s => s.ViewModel).LastOrDefault();
+                    var top = TopScreen;
+                    return top == null ? null : top.ViewModel;
                 }
             }
         }
+
+        private Screen TopScreen
+        {
+            get { return _screens.LastOrDefault(s => s.ViewModel != null && !s.Closed); }
+        }
+
+        #region Lifecycle
+
+        /// <summary>
+        /// The top screen is covered (by a new screen, the Bluetooth settings or a share): what
+        /// 002's BaseView.OnPause and BeaconIIDetailView.OnPause do.
+        /// </summary>
+        public void PauseTop()
+        {
+            Screen screen;
+            lock (_lock)
+            {
+                screen = TopScreen;
+            }
+
+            if (screen == null || screen.Paused)
+            {
+                return;
+            }
+
+            screen.Paused = true;
+            _context.Run(() =>
+            {
+                if (BaseViewModel.LongRunningTask.HasActivity)
+                {
+                    BaseViewModel.LongRunningTask.CancelActivity();
+                }
+
+                if (screen.ViewModel is BeaconIIDetailViewModel detail)
+                {
+                    screen.RefreshWanted = detail.IsRefreshing;
+                    if (detail.IsRefreshing)
+                    {
+                        detail.RefreshCommand.Execute();
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// The top screen shows for the first time or again: what 002's
+        /// BeaconIIDetailView.OnResume does.
+        /// </summary>
+        public void ResumeTop()
+        {
+            Screen screen;
+            lock (_lock)
+            {
+                screen = TopScreen;
+            }
+
+            if (screen == null || !screen.Paused)
+            {
+                return;
+            }
+
+            screen.Paused = false;
+            _context.Run(() =>
+            {
+                if (screen.ViewModel is BeaconIIDetailViewModel detail && !detail.IsRefreshing && screen.RefreshWanted)
+                {
+                    detail.RefreshCommand.Execute();
+                }
+            });
+        }
+
+        #endregion
 
         /// <summary>
         /// Prints a dialog and returns the task that completes when the next line answers it.
@@ -524,7 +628,11 @@ namespace Talvetix.IPS.DroidHost
 
         #region Events
 
-        private void Touch()
+        /// <summary>
+        /// Something happened (a screen, a property, the radio's traffic): the console waits for
+        /// quiet again before it takes the next line.
+        /// </summary>
+        public void Touch()
         {
             lock (_lock)
             {
@@ -537,8 +645,16 @@ namespace Talvetix.IPS.DroidHost
             Touch();
             if (args.PropertyName == nameof(BaseViewModel.LastError))
             {
+                // As with 002's BindLastError, a screen that is not showing (before its first
+                // showing, covered or closed) has no HUD to show the error on.
                 var result = ((BaseViewModel)sender).LastError;
-                if (result != ResultEnum.None)
+                Screen screen;
+                lock (_lock)
+                {
+                    screen = _screens.FirstOrDefault(s => s.ViewModel == sender);
+                }
+
+                if (result != ResultEnum.None && screen != null && !screen.Paused)
                 {
                     Write("[error] " + result.ToMessage());
                 }
@@ -610,12 +726,41 @@ namespace Talvetix.IPS.DroidHost
             {
                 return this;
             }
+
+            /// <summary>
+            /// Runs the action on this context, as Android runs a screen's lifecycle on the UI
+            /// thread.
+            /// </summary>
+            public void Run(Action action)
+            {
+                var previous = Current;
+                SetSynchronizationContext(this);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
+            }
         }
 
         private class Screen
         {
             public IMvxViewModel ViewModel;
             public bool Closed;
+
+            /// <summary>
+            /// BeaconIIDetailView's isRefreshWantedByUser: true until a pause finds no refresh
+            /// running.
+            /// </summary>
+            public bool RefreshWanted = true;
+
+            /// <summary>
+            /// Not resumed yet, or covered since.
+            /// </summary>
+            public bool Paused = true;
         }
 
         private class Dialog

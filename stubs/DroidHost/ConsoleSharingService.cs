@@ -1,10 +1,12 @@
 // Part of DroidHost, the stand-in for the Android platform: sharing, which 002's SharingService
-// does with an Android share intent, printed on the console with where the file is. The chart
-// image of a shared graph belongs to the chart control, which is not here.
+// does with an Android share intent, printed on the console with where the file is, and the
+// share's return to the screen. The chart image of a shared graph belongs to the chart control,
+// which is not here.
 using System.IO;
 using System.Threading.Tasks;
 using Talvetix.IPS.Core;
 using Talvetix.IPS.Core.Utilities;
+using Talvetix.IPS.Core.ViewModels;
 
 namespace Talvetix.IPS.DroidHost
 {
@@ -32,10 +34,25 @@ namespace Talvetix.IPS.DroidHost
             return Task.CompletedTask;
         }
 
-        private void Print(string what, SharedFile fileToShare)
+        /// <summary>
+        /// The share covers the screen and returns to it once the call has gone back to the app;
+        /// a share of readings then reaches DeviceExportViewModel.SharingComplete, as
+        /// DeviceExportView.OnActivityResult passes it on.
+        /// </summary>
+        private async void Print(string what, SharedFile fileToShare)
         {
+            var sharedFrom = _presenter.Top;
             _presenter.Write("[share] " + what);
             _presenter.Write("  " + fileToShare.ExportWith + " | " + fileToShare.MimeType + " | " + fileToShare.Subject + " | " + fileToShare.Body);
+            _presenter.PauseTop();
+            await Task.Yield();
+
+            var export = sharedFrom as DeviceExportViewModel;
+            var complete = fileToShare.ActionCode == AppConfiguration.ShareActionCode.ShareReadings && export != null
+                ? export.SharingComplete()
+                : Task.CompletedTask;
+            _presenter.ResumeTop();
+            await complete;
         }
     }
 }

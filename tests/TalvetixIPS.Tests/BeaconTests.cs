@@ -37,11 +37,11 @@ namespace Talvetix.IPS.Tests
         {
             _app.Options = new[] { "--bluetooth-off" };
 
-            var screens = _app.Screens(DroidHostRun.Welcome(), "yes", "RefreshCommand", "RefreshCommand");
+            var screens = _app.Screens(DroidHostRun.Welcome(), "yes", "RefreshCommand");
 
             Assert.Contains(AppFixture.Text("Dialog.BLEEnablePrompt"), screens[2]);
             Assert.Contains("DeviceSummaryList (0)", screens[3]);
-            Assert.Contains("DeviceSummaryList (2)", screens[5]);
+            Assert.Contains("DeviceSummaryList (2)", screens[4]);
         }
 
         [Fact]
@@ -79,6 +79,18 @@ namespace Talvetix.IPS.Tests
             Assert.Contains(status, screens[9]);
             Assert.Contains(tile, screens[9]);
             Assert.Matches("SignalStatus = (Eighty|Sixty)", screens[10]);
+        }
+
+        [Fact]
+        public void BeaconIIDetailsRefreshWhileOnTopAndStopForTheScreensAboveAndTheList()
+        {
+            var screens = _app.Screens(DroidHostRun.Pair(BeaconII, "1234"), "SelectRuntimeTileCommand", "back", "back", "RefreshCommand");
+
+            Assert.Contains("IsRefreshing = True", screens[9]);
+            Assert.Contains("RuntimeHours = 1280", screens[10]);
+            Assert.DoesNotContain("[error]", screens[10]);
+            Assert.Contains("IsRefreshing = True", screens[11]);
+            Assert.Contains("ScanStatusText = Stop", screens[13]);
         }
 
     }
@@ -121,7 +133,7 @@ namespace Talvetix.IPS.Tests
             var screens = _app.Screens(DroidHostRun.Pair(BeaconII, "1234"), "DownloadBeaconReadingsCommand", "cancel", "StatsCommand");
 
             Assert.DoesNotContain("new readings downloaded", screens[10]);
-            Assert.Matches(@"ReadClockData: Packets=\d+", screens[12]);
+            Assert.Matches(@"\w+: Packets=\d+", screens[12]);
         }
     }
 

@@ -25,7 +25,7 @@ namespace Talvetix.IPS.Tests
         {
             var screens = _app.Screens(DroidHostRun.Pair(BeaconTests.BeaconII, "1234"),
                 "ShowSettingsCommand", "SetUnitOfMeasureCommand Metric", "SaveCommand", "back", "back",
-                "DownloadBeaconReadingsCommand", "yes", "ShowExportTileCommand", "ExportCommand");
+                "DownloadBeaconReadingsCommand", "yes", "ShowExportTileCommand", "ExportCommand", "yes");
 
             var downloaded = int.Parse(Regex.Match(screens[15], @"(\d+) new readings").Groups[1].Value);
             var file = Regex.Match(screens[18], @"\[share\] file (\S+)").Groups[1].Value;
@@ -33,8 +33,11 @@ namespace Talvetix.IPS.Tests
             Assert.Contains("MM/S", lines[0]);
             Assert.Contains("°C", lines[0]);
             Assert.Equal(downloaded, lines.Length - 1);
-            var vibration = double.Parse(lines[1].Split(',')[2], CultureInfo.InvariantCulture);
-            Assert.InRange(vibration, 0.5, 25.4);
+            // The running hours' X vibration is about 4 mm/s; in in/s it would stay under 0.2.
+            var vibration = lines.Skip(1).Max(line => double.Parse(line.Split(',')[2], CultureInfo.InvariantCulture));
+            Assert.InRange(vibration, 1.0, 25.4);
+            Assert.Contains(AppFixture.Text("DeviceExportViewModel.ExportActionMessage"), screens[18]);
+            Assert.Contains("IsPerformingAction = False", screens[19]);
         }
 
         [Fact]
