@@ -24,13 +24,13 @@ namespace Talvetix.IPS.DroidHost
 
         public Task SendGraph(SharedFile fileToShare)
         {
-            Print("graph " + fileToShare.Name + " (its image is drawn by the chart control, not available here)", fileToShare);
+            Share("graph " + fileToShare.Name + " (its image is drawn by the chart control, not available here)", fileToShare);
             return Task.CompletedTask;
         }
 
         public Task SendFile(SharedFile fileToShare)
         {
-            Print("file " + Path.GetFullPath(fileToShare.FileName), fileToShare);
+            Share("file " + Path.GetFullPath(fileToShare.FileName), fileToShare);
             return Task.CompletedTask;
         }
 
@@ -39,7 +39,7 @@ namespace Talvetix.IPS.DroidHost
         /// a share of readings then reaches DeviceExportViewModel.SharingComplete, as
         /// DeviceExportView.OnActivityResult passes it on.
         /// </summary>
-        private async void Print(string what, SharedFile fileToShare)
+        private async void Share(string what, SharedFile fileToShare)
         {
             var sharedFrom = _presenter.Top;
             _presenter.Write("[share] " + what);
