@@ -107,9 +107,10 @@ namespace Talvetix.IPS.Core
 
         /// <summary>
         /// Name is parsed with ToEnvironment; a type outside the three cases leaves all URLs and
-        /// credentials as previously set.
+        /// credentials as previously set. QA and Development take their credentials from the
+        /// environment's settings, empty when none are given.
         /// </summary>
-        public void SetEnvironment(String name, PlatformEnum platform, String ipsBaseUrl = null)
+        public void SetEnvironment(String name, PlatformEnum platform, String ipsBaseUrl = null, String username = null, String password = null)
         {
 			_type = name.ToEnvironment();
 			_platform = platform;
@@ -131,8 +132,8 @@ namespace Talvetix.IPS.Core
                     _ipsBaseUrl = "https://mobile-dev.example/api/v1/";
                     _ipsEulaUrl = "https://mobile.example/api/v1/license";
                     _selfSignedCert = true;
-                    _username = "QADOMAIN\\mobileuser1";
-                    _password = "<QA_PASSWORD>";
+                    _username = username ?? "";
+                    _password = password ?? "";
                     _allowLoosePairing = false;
                     break;
                     
@@ -140,8 +141,8 @@ namespace Talvetix.IPS.Core
                     _ipsBaseUrl = "https://mobile-dev.example/api/v1/";
                     _ipsEulaUrl = "https://mobile-dev.example/api/v1/license";
                     _selfSignedCert = true;
-                    _username = "DEVDOMAIN\\mobileuser1";
-                    _password = "<DEV_PASSWORD>";
+                    _username = username ?? "";
+                    _password = password ?? "";
                     _allowLoosePairing = false; 
                     break;
 

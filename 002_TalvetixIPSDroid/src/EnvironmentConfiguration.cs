@@ -39,9 +39,9 @@ namespace Talvetix.IPS.Droid
 
 			var environment = JsonConvert.DeserializeObject<AppEnvironment>(new string(assetText.ToArray()));
 
-			// The Name field picks the environment, and an optional IPSBaseUrl replaces its IPS
-			// server; the platform is always Android here.
-			SetEnvironment(environment.Name, PlatformEnum.Android, environment.IPSBaseUrl);
+			// The Name field picks the environment, an optional IPSBaseUrl replaces its IPS server
+			// and Username and Password give its credentials; the platform is always Android here.
+			SetEnvironment(environment.Name, PlatformEnum.Android, environment.IPSBaseUrl, environment.Username, environment.Password);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -195,6 +196,20 @@ namespace Talvetix.IPS.Tests
 
             Assert.Contains(can + " = True", screens[10]);
             Assert.Contains(can + " = False", screens[13]);
+        }
+
+        [Fact]
+        public void RuntimeResetOfABeaconOutOfRangeFailsAndEndsTheAction()
+        {
+            var noBeacons = Path.Combine(_app.Home, "no-beacons.json");
+            File.WriteAllText(noBeacons, "{\"BluetoothOn\": true, \"Beacons\": []}");
+            _app.Start(DroidHostRun.Pair(BeaconII, "1234"));
+            _app.Options = new[] { "--beacons", noBeacons };
+
+            var screens = _app.Screens(new[] { "ShowDeviceDetailCommand DeviceSummaryList[0]", "SelectRuntimeTileCommand", "ConfirmActionCommand", "yes" });
+
+            Assert.Contains("[error] " + AppFixture.Text("ErrorMessage.UnableToConnect"), screens[4]);
+            Assert.Contains("IsPerformingAction = False", screens[4]);
         }
     }
 }

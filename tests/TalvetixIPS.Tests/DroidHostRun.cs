@@ -24,6 +24,11 @@ namespace Talvetix.IPS.Tests
         /// </summary>
         public string[] Options { get; set; } = new string[0];
 
+        /// <summary>
+        /// The locale of the next start (LC_ALL), e.g. de_DE.UTF-8; the tests' own when null.
+        /// </summary>
+        public string Locale { get; set; }
+
         public string Database
         {
             get { return Path.Combine(Home, "Documents", "insight.db3"); }
@@ -83,6 +88,10 @@ namespace Talvetix.IPS.Tests
             }
 
             start.Environment["HOME"] = Home;
+            if (Locale != null)
+            {
+                start.Environment["LC_ALL"] = Locale;
+            }
 
             using (var process = Process.Start(start))
             {

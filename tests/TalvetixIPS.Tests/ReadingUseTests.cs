@@ -72,6 +72,8 @@ namespace Talvetix.IPS.Tests
         [Fact]
         public void StoredAlarmsAreDeletedByAgeAndTheirHistoryExported()
         {
+            // A culture with a decimal comma: the exported alarm value keeps its own column.
+            _app.Locale = "de_DE.UTF-8";
             var screens = _app.Screens(DroidHostRun.Pair(BeaconTests.BeaconII, "1234"), "ShowStoredAlarmsTileCommand",
                 "DeleteAlarmsComand", "1", "ExportAlarmHistoryCommand", "DeleteAlarmsComand", "0");
 
@@ -79,7 +81,9 @@ namespace Talvetix.IPS.Tests
             Assert.Contains("DeviceAlarmList (1)", screens[12]);
             Assert.Contains("AlarmType=XAxisVibration", screens[12]);
             var file = Regex.Match(screens[13], @"\[share\] file (\S+)").Groups[1].Value;
-            Assert.Equal(2, File.ReadAllLines(file).Length);
+            var lines = File.ReadAllLines(file);
+            Assert.Equal(2, lines.Length);
+            Assert.Equal(lines[0].Split(',').Length, lines[1].Split(',').Length);
             Assert.Contains("DeviceAlarmList (0)", screens[15]);
         }
 

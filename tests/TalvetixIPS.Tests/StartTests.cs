@@ -88,7 +88,7 @@ namespace Talvetix.IPS.Tests
         }
 
         [Fact]
-        public void TextFieldValidationRefusesAnEmptyOrOutOfRangeValue()
+        public void TextFieldValidationRefusesAnEmptyOutOfRangeOrTooLongValue()
         {
             var service = new TextFieldValidationService();
             var readingDays = Tuple.Create(1.0, 2190.0);
@@ -97,6 +97,7 @@ namespace Talvetix.IPS.Tests
             Assert.ThrowsAny<Exception>(() => service.Validate("", TextFieldEnum.ReadingDays, readingDays));
             Assert.ThrowsAny<Exception>(() => service.Validate("2191", TextFieldEnum.ReadingDays, readingDays));
             Assert.ThrowsAny<Exception>(() => service.Validate("0", TextFieldEnum.XAxisVibration, Tuple.Create(0.0, 1.0)));
+            Assert.ThrowsAny<Exception>(() => service.Validate("100.5", TextFieldEnum.XAxisVibration, Tuple.Create(0.0, 1000.0)));
         }
 
         [Fact]

@@ -29,11 +29,12 @@ namespace Talvetix.IPS.Tests
             _server = Process.Start(start);
             var baseUrl = Regex.Match(_server.StandardOutput.ReadLine(), @"base URL (\S+)\)").Groups[1].Value;
 
-            // The app's assets with an environment.json that points it at this server.
+            // The app's assets with an environment.json that points it at this server and gives
+            // the login's user name.
             var assets = Path.Combine(_app.Home, "assets");
             Directory.CreateDirectory(assets);
             File.Copy(Path.Combine(AppContext.BaseDirectory, "Assets", "insight.db3"), Path.Combine(assets, "insight.db3"));
-            File.WriteAllText(Path.Combine(assets, "environment.json"), "{\"Name\": \"Development\", \"IPSBaseUrl\": \"" + baseUrl + "\"}");
+            File.WriteAllText(Path.Combine(assets, "environment.json"), "{\"Name\": \"Development\", \"IPSBaseUrl\": \"" + baseUrl + "\", \"Username\": \"operator\"}");
             _app.Options = new[] { "--assets", assets };
         }
 
@@ -46,6 +47,7 @@ namespace Talvetix.IPS.Tests
                 "Equipment = Equipments[2]", "ConfirmActionCommand", "yes");
 
             var downloaded = int.Parse(Regex.Match(screens[10], @"(\d+) new readings").Groups[1].Value);
+            Assert.Contains("UserName = operator", screens[12]);
             Assert.Contains("CanSave = False", screens[13]);
             Assert.Contains(AppFixture.Text("LoginViewModel.LoginError"), screens[16]);
             Assert.Contains("[show] UploadViewModel", screens[19]);

@@ -10,7 +10,7 @@ namespace Talvetix.IPS.Core.Extensions
             var destRange = AppConfiguration.Platform.ValueConverterRange;
 
             // Pushed this down from the view to the converter
-            return (int)Math.Round(((value - lowThreshold) / (highThreshold - lowThreshold)) * destRange, MidpointRounding.ToEven);
+            return (int)Math.Round(((value - lowThreshold) / (highThreshold - lowThreshold)) * destRange, MidpointRounding.AwayFromZero);
         }
 
         public static int ConvertTo(this MvxValueConverter<double, int> source, double lowThreshold, double highThreshold, double value)

@@ -474,12 +474,12 @@ namespace Talvetix.IPS.Core.Services
                             {
                                 await RefreshBeacon(t, null, linkedToken);
                             }
-                            catch (OperationCanceledException ex)
+                            catch (OperationCanceledException)
                             {
                                 // Only cancellation of the caller's token stops the whole
                                 // discovery; a per-device timeout cancels just that device's
                                 // refresh.
-                                if (ex.CancellationToken == token) // The parent task should stop, keep passing the exception up
+                                if (token.IsCancellationRequested) // The parent task should stop, keep passing the exception up
                                 {
                                     throw;
                                 }

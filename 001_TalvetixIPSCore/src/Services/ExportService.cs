@@ -52,9 +52,9 @@ namespace Talvetix.IPS.Core.Services
 			// ReplaceExisting overwrites any earlier export at the same path.
 			var file = await _fileService.OpenFile(path, FileAccess.ReadAndWrite, CreationCollisionOption.ReplaceExisting, token);
 			var converter = new AlarmValueValueConverter();
-			// Alarm values are formatted with the current culture, but the row itself uses the
-			// invariant culture; a decimal comma in a value would therefore add an extra column.
-			var culture = CultureInfo.CurrentCulture;
+			// Alarm values are formatted with the invariant culture, as the row itself, so a value
+			// never holds a decimal comma that would add an extra column.
+			var culture = CultureInfo.InvariantCulture;
 
 			// This writer uses the StreamWriter default encoding; the Seal exports pass UTF8
 			// explicitly.
@@ -91,7 +91,7 @@ namespace Talvetix.IPS.Core.Services
 				streamWriter.WriteLine(beaconHeaderLine);
 
 				var converter = new AlarmValueValueConverter();
-				var culture = CultureInfo.CurrentCulture;
+				var culture = CultureInfo.InvariantCulture;
 
 				foreach (var reading in readings)
 				{

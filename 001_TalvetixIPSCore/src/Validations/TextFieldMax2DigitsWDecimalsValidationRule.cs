@@ -23,7 +23,9 @@ namespace Talvetix.IPS.Core.Validations
                     throw new Exception();
                 }
             }
-            else if (text.Length - 1 - index > AppConfiguration.TextFieldValidation.DecimalPlacesMaxLength)
+            // With a separator, the digits before it and the digits after it are limited apart.
+            else if (index > AppConfiguration.TextFieldValidation.NumberMaxLength
+                || text.Length - 1 - index > AppConfiguration.TextFieldValidation.DecimalPlacesMaxLength)
             {
                 throw new Exception();
             }

@@ -35,7 +35,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 					{
 						// The parameter must be a boxed double here; null or any other boxed type
 						// throws on the cast.
-						var pressureNumber = string.Format(_formatService.PressureFormat, _conversionService.GetPressure((double)valueToDisplay));
+						var pressureNumber = string.Format(culture, _formatService.PressureFormat, _conversionService.GetPressure((double)valueToDisplay));
 						displayValue = string.Format("{0} {1}",
 													 pressureNumber,
 													 _conversionService.PressureUnits);
@@ -43,7 +43,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 					break;
 				case AlarmTypeEnum.Temperature:
 					{
-						var temperatureNumber = string.Format(_formatService.TemperatureFormat, _conversionService.GetTemperature((double)valueToDisplay));
+						var temperatureNumber = string.Format(culture, _formatService.TemperatureFormat, _conversionService.GetTemperature((double)valueToDisplay));
 						displayValue = string.Format("{0} {1}",
 													 temperatureNumber,
 													 _conversionService.TemperatureUnits);
@@ -56,7 +56,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 					{
 						// All four vibration types share one format and unit, with precision taken
 						// from the current unit setting.
-						var vibrationNumber = string.Format(_formatService.VibrationFormat, _conversionService.GetVibration((double)valueToDisplay, _conversionService.GetCurrentUnitPrecision()));
+						var vibrationNumber = string.Format(culture, _formatService.VibrationFormat, _conversionService.GetVibration((double)valueToDisplay, _conversionService.GetCurrentUnitPrecision()));
 
 						displayValue = string.Format("{0} {1}",
 													 vibrationNumber,

@@ -94,11 +94,15 @@ namespace Talvetix.IPS.Core.ViewModels
             // stored afterwards.
             await LoadBeacon();
 
-            // On failure OnDone is not called, so IsPerformingAction stays true and ActionComplete
-            // is not raised.
+            // On failure OnDone's success message is not shown; the action still completes, so
+            // IsPerformingAction is cleared and ActionComplete is raised.
             if (result.IsSuccess())
             {
                 await OnDone(result);
+            }
+            else
+            {
+                await OnComplete();
             }
         }
 

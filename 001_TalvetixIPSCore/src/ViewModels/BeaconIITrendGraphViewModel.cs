@@ -170,9 +170,12 @@ namespace Talvetix.IPS.Core.ViewModels
 			}
 
 			CalculateMinMaxValues(results);
-			// Each call adds another threshold axis to the shared Configuration, so every reload
-			// appends one more.
-			ConfigureThresholds(results);
+			// The threshold axis is added to the shared Configuration on the first load only, after
+			// the trend line's own axis.
+			if (Configuration.YAxis.Count == 1)
+			{
+				ConfigureThresholds(results);
+			}
 
 			GraphDataSet = new GraphDataSet(results.Cast<BaseReadingVO>(), DisplayedRange, YAxisFormat, YAxisMin, YAxisMax, GetXAxisDisplayInterval());
 		}

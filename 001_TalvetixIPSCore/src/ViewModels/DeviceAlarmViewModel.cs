@@ -172,18 +172,23 @@ namespace Talvetix.IPS.Core.ViewModels
 
         private async Task ExportAlarmHistory()
         {
-            // Stays empty if the export task never assigns it. The share step below still runs
-            // with that value, because ExportAlarmHistory does not check the result.
+            // Stays empty if the export task never assigns it; the share step below runs only
+            // after a successful export.
             string fileName = string.Empty;
             // The export runs on a worker thread behind the "exporting data" busy hint. A token
             // from LongRunningTask is passed to the export service.
-            await ExecuteOperation(
+            var result = await ExecuteOperation(
                 Task.Run(async () =>
                 {
                     var token = LongRunningTask.StartActivity();
                     fileName = await _exportService.ExportBeaconAlarmHistory("exportedBeaconAlarmHistory.csv", _beacon, token, true);
                     return ResultEnum.Success;
                 }), "BusyHint.ExportingData", null, true);
+
+            if (!result.IsSuccess())
+            {
+                return;
+            }
 
             // Sharing starts only after the export operation has been awaited, so fileName holds
             // whatever the export produced.

@@ -130,7 +130,7 @@ namespace Talvetix.IPS.Core.ViewModels
             string fileName = string.Empty;
             // Runs the export off the UI thread; ExecuteOperation shows the busy hint and maps
             // known exceptions to results.
-            await ExecuteOperation(Task.Run(async () =>
+            var result = await ExecuteOperation(Task.Run(async () =>
             {
                 // -1 is passed as the activity length, unlike the 60000 used by the device
                 // actions.
@@ -142,8 +142,12 @@ namespace Talvetix.IPS.Core.ViewModels
             }), "BusyHint.ExportingData");
 
 
-            // Sharing is attempted even when the export failed, in which case fileName is still
-            // empty.
+            // A failed export shares nothing; its error is shown by ExecuteOperation.
+            if (!result.IsSuccess())
+            {
+                return;
+            }
+
             await _sharingService.SendFile(new SharedFile()
             {
                 FileName = fileName,

@@ -341,8 +341,10 @@ namespace Talvetix.IPS.Core.Models.Mapping
         {
             // find the beacon by index if its there
             int index = context.Destination.TamIndex - 1;
-            // A stored index within the list range is trusted without comparing serial numbers.
-            if (index >= 0 && index < context.Source.Beacons.Count)
+            // A stored index within the list range is trusted when the device has no serial number
+            // yet or the beacon at that position has the same one.
+            if (index >= 0 && index < context.Source.Beacons.Count
+                && (string.IsNullOrEmpty(context.Destination.SerialNumber) || context.Source.Beacons[index].SerialNumber.ToString() == context.Destination.SerialNumber))
             {
                 return context.Source.Beacons[index];
             }

@@ -328,7 +328,8 @@ namespace Talvetix.IPS.Core.Network.Session
 
         /// <summary>
         /// async void: EndSession is not awaited by Dispose, so disconnection may still be running
-        /// when Dispose returns, and its exceptions cannot be caught by the caller.
+        /// when Dispose returns; a failed disconnect is ignored, as the caller cannot catch it.
+        /// A session without a device still unbinds its listener.
         /// </summary>
         protected virtual async void Dispose(bool disposing)
         {
@@ -338,8 +339,18 @@ namespace Talvetix.IPS.Core.Network.Session
                 {
                     if (_session != null)
                     {
-                        await EndSession();
+                        try
+                        {
+                            await EndSession();
+                        }
+                        catch (Exception)
+                        {
+                        }
                         _session = null;
+                    }
+                    else
+                    {
+                        _adapterService.UnBindEventListener(this);
                     }
                 }
 

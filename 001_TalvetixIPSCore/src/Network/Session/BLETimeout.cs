@@ -19,6 +19,7 @@ namespace Talvetix.IPS.Core.Network.Session
         private const int PERIOD = 1000;
 
         private bool _active;
+        private int _run;
         private int _timePassed;
         private int _overallTimePassed;
         private Action<BLEResponse> _handler;
@@ -41,12 +42,18 @@ namespace Talvetix.IPS.Core.Network.Session
             _active = true;
             _timePassed = 0;
             _handler = handler;
+            // Each start has its own number, so the loop of an earlier start ends at its next tick.
+            var run = ++_run;
 
             Task.Factory.StartNew(async () =>
             {
                 do
                 {
                     await Task.Delay(PERIOD);
+                    if (run != _run)
+                    {
+                        break;
+                    }
                     _timePassed += PERIOD;
                     if (_active && token.IsCancellationRequested)
                     {

@@ -21,10 +21,11 @@ namespace Talvetix.IPS.Core.Models.Domain.Validation
                 .WithMessage(_textService.ErrorMessageCustomer);
 
             // Both rules share one message, so a null Customer and the placeholder Customer look
-            // the same to the user.
+            // the same to the user; the Id rules run only for a selection that is present.
             RuleFor(r => r.Customer.Id)
                 .NotEqual(Customer.GetSelectCustomer().Id)
-                .WithMessage(_textService.ErrorMessageCustomer);
+                .WithMessage(_textService.ErrorMessageCustomer)
+                .When(r => r.Customer != null);
 
             RuleFor(r => r.Plant)
                 .NotEmpty()
@@ -34,7 +35,8 @@ namespace Talvetix.IPS.Core.Models.Domain.Validation
             // Id only.
             RuleFor(r => r.Plant.Id)
                 .NotEqual(Plant.GetSelectPlant().Id)
-                .WithMessage(_textService.ErrorMessagePlant);
+                .WithMessage(_textService.ErrorMessagePlant)
+                .When(r => r.Plant != null);
 
             RuleFor(r => r.Unit)
                 .NotEmpty()
@@ -42,7 +44,8 @@ namespace Talvetix.IPS.Core.Models.Domain.Validation
 
             RuleFor(r => r.Unit.Id)
                 .NotEqual(Unit.GetSelectUnit().Id)
-                .WithMessage(_textService.ErrorMessageUnit);
+                .WithMessage(_textService.ErrorMessageUnit)
+                .When(r => r.Unit != null);
 
             RuleFor(r => r.Equipment)
                 .NotEmpty()
@@ -52,7 +55,8 @@ namespace Talvetix.IPS.Core.Models.Domain.Validation
             // Unit above.
             RuleFor(r => r.Equipment.Id)
                 .NotEqual(Equipment.GetSelectEquipment().Id)
-                .WithMessage(_textService.ErrorMessageEquipment);
+                .WithMessage(_textService.ErrorMessageEquipment)
+                .When(r => r.Equipment != null);
         }
     }
 }
