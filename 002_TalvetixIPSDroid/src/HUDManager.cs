@@ -43,11 +43,10 @@ namespace Talvetix.IPS.Droid
 			Hide();
 			MyView.RunOnUiThread(() =>
 			 {
-				 // The new dialog is held only weakly here; once it is collected, IsDialogValid
-				 // turns false and Hide does nothing.
-				 _dialog = new WeakReference(new ProgressDialog(MyView, Resource.Style.ScreenWait));
-
-				 var hud = _dialog.Target as ProgressDialog;
+				 // The new dialog is held only weakly by the manager; once it is collected,
+				 // IsDialogValid turns false and Hide does nothing.
+				 var hud = new ProgressDialog(MyView, Resource.Style.ScreenWait);
+				 _dialog = new WeakReference(hud);
 				 // The message is a text key resolved by the view; null falls back to the shared
 				 // loading key.
 				 hud.SetMessage(MyView.GetText(message ?? "Common.Loading"));
@@ -84,9 +83,8 @@ namespace Talvetix.IPS.Droid
 			Hide();
 			MyView.RunOnUiThread(() =>
 			{
-				 _dialog = new WeakReference(new ProgressDialog(MyView));
-
-				 var hud = _dialog.Target as ProgressDialog;
+				 var hud = new ProgressDialog(MyView);
+				 _dialog = new WeakReference(hud);
 				 hud.SetMessage(MyView.GetText(message ?? "Common.Loading"));
 				 hud.Indeterminate = false;
 				 hud.Progress = progress;
@@ -94,10 +92,8 @@ namespace Talvetix.IPS.Droid
 				 if (action != null)
 				 {
 					 hud.SetCancelable(true);
+					 // The action runs when the user cancels, not when Hide dismisses the dialog.
 					 hud.CancelEvent += (sender, e) => action();
-					 // With an action given, the action also runs on every dismiss, including the
-					 // one Hide triggers before the next dialog.
-					 hud.DismissEvent += (sender, e) => action();
 				 }
 
 				 hud.Show();

@@ -49,5 +49,14 @@ namespace Talvetix.IPS.Droid.Bindings
         {
             get { return MvxBindingMode.TwoWay; }
         }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+            {
+                MyRadioButton.CheckedChange -= OnCheckChanged;
+            }
+            base.Dispose(isDisposing);
+        }
     }
 }

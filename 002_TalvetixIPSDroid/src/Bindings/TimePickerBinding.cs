@@ -64,5 +64,14 @@ namespace Talvetix.IPS.Droid.Bindings
         {
             get { return MvxBindingMode.TwoWay; }
         }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+            {
+                MyView.Click -= OnClick;
+            }
+            base.Dispose(isDisposing);
+        }
     }
 }

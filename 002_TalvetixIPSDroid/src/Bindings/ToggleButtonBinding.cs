@@ -23,9 +23,9 @@ namespace Talvetix.IPS.Droid.Bindings
             var textProvider = Mvx.Resolve<IMvxTextProvider>();
 
             var preKey = (string)value;
-            // Text is set directly because assigning TextOn and TextOff alone does not refresh the
-            // visible label.
-            MyToggleButton.Text = getOnLabel(textProvider, preKey);
+            // Text is set directly, to the label of the button's state, because assigning TextOn
+            // and TextOff alone does not refresh the visible label.
+            MyToggleButton.Text = MyToggleButton.Checked ? getOnLabel(textProvider, preKey) : getOffLabel(textProvider, preKey);
             MyToggleButton.TextOff = getOffLabel(textProvider, preKey);
             MyToggleButton.TextOn = getOnLabel(textProvider, preKey);
         }

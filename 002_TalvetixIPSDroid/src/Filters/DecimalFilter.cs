@@ -30,7 +30,7 @@ namespace Talvetix.IPS.Droid.Filters
 			// deletion, passes unchanged.
 			if (end == 1)
 			{
-				if (ValidateDecimalNumberTextField(currentText, replacementString, _digitsBeforeZero, _digitsAfterZero))
+				if (ValidateDecimalNumberTextField(currentText.Remove(dstart, dend - dstart), replacementString, dstart, _digitsBeforeZero, _digitsAfterZero))
 				{
 					return new Java.Lang.String(source.ToString());
 				}
@@ -42,7 +42,7 @@ namespace Talvetix.IPS.Droid.Filters
 			}
 		}
 
-		private bool ValidateDecimalNumberTextField(string currentText, string replacementString, int beforeDecimal, int afterDecimal)
+		private bool ValidateDecimalNumberTextField(string currentText, string replacementString, int position, int beforeDecimal, int afterDecimal)
 		{
 			var validNumberSet = "0123456789" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
@@ -65,9 +65,8 @@ namespace Talvetix.IPS.Droid.Filters
 				}
 				else
 				{
-					// The new character is checked as if appended at the end, whatever the cursor
-					// position.
-					var text = currentText + replacementString;
+					// The new character is checked where it goes, in place of any selected text.
+					var text = currentText.Insert(position, replacementString);
 					if (!(text.Equals("0"))
 					 && !(text.Equals(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
 					 && !(text.Equals("0" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)))

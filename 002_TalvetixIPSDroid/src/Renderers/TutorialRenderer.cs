@@ -27,8 +27,8 @@ namespace Talvetix.IPS.Droid.Renderers
         }
 
         /// <summary>
-        /// Renders into the view that is passed in. This is the only overload that sets _context,
-        /// which SetImage decodes drawables with.
+        /// Renders into the view that is passed in. Both overloads set _context, which SetImage
+        /// decodes drawables with.
         /// </summary>
         public virtual void Render(View view, TutorialVO tutorialVO)
         {
@@ -42,6 +42,7 @@ namespace Talvetix.IPS.Droid.Renderers
         /// </summary>
         public virtual void Render(View view, TutorialVO tutorialVO, int layout)
         {
+            _context = view.Context;
             var layoutinflater = (LayoutInflater)view.Context.GetSystemService(Context.LayoutInflaterService);
 
             RenderPage(layoutinflater.Inflate(layout, (ViewGroup)view), tutorialVO);

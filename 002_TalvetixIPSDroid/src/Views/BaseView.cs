@@ -71,8 +71,7 @@ namespace Talvetix.IPS.Droid.Views
 		{
             _mainMenuLayout = FindViewById<DrawerLayout>(Resource.Id.mainMenuLayout);
 
-            // Screens whose layout has no drawer skip the menu; the menu button would then hit a
-            // null drawer.
+            // Screens whose layout has no drawer skip the menu; the menu button then does nothing.
             if (_mainMenuLayout == null)
                 return;
             
@@ -109,9 +108,12 @@ namespace Talvetix.IPS.Droid.Views
             rightTextButton.Visibility = ViewStates.Visible;
             if ( command != null )
             {
-                rightTextButton.Click += (e, ea) => {
+                // A later call replaces the earlier click handler, so one tap runs the command once.
+                rightTextButton.Click -= _rightTextButtonClick;
+                _rightTextButtonClick = (e, ea) => {
                     command.Execute();
                 };
+                rightTextButton.Click += _rightTextButtonClick;
             }
             return rightTextButton;
         }
@@ -128,7 +130,8 @@ namespace Talvetix.IPS.Droid.Views
         {
             var menuButton = SetupLeftMenuButton(Resource.Drawable.LogoHam);
             menuButton.Click += (e, ea) => {
-                _mainMenuLayout.OpenDrawer(_mainMenuList);
+                if (_mainMenuLayout != null)
+                    _mainMenuLayout.OpenDrawer(_mainMenuList);
             };
         }
 
@@ -310,6 +313,8 @@ namespace Talvetix.IPS.Droid.Views
 		private Android.Support.V7.App.ActionBarDrawerToggle _mainMenuToggle;
 
 		private ListView _mainMenuList;
+
+		private EventHandler _rightTextButtonClick;
 
 		private HUDMessageQueue _hudMessageQueue = new HUDMessageQueue();
 

@@ -40,22 +40,20 @@ namespace Talvetix.IPS.Droid.Views
 
             SetContentView(Resource.Layout.SettingsView);
             SetupSecondaryScreen("SettingsViewModel.Title", BaseViewModel.CloseCommand);
-        }
 
-        /// <summary>
-        /// Handlers are attached on every resume, so each resume adds another copy of each Click,
-        /// FocusChange and EditorAction handler.
-        /// </summary>
-        protected override void OnResume()
-        {
-            base.OnResume();
-
-            InitializeUnitOfMeasure();
+            // The Click, FocusChange and EditorAction handlers are attached once, with the layout.
             SetupEventHandlers();
 
             ConfigureEditTextDoneActions();
             ConfigureLooseFocusEditText();
             ConfigureButtonActions();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+
+            InitializeUnitOfMeasure();
             ConfigureInputFiltersEditText();
         }
 

@@ -111,8 +111,9 @@ namespace Talvetix.IPS.Droid.Views
                 // the last page; on other pages the click handler is removed.
                 if (position == 0 || position == 1 || position == _viewPager.Adapter.Count - 1)
                 {
-                    // This runs on every page selection, so if the same button stays in the
-                    // layout, revisiting a page can attach Action_Click more than once.
+                    // This runs on every page selection, so any earlier Action_Click is removed
+                    // first and the button holds it once.
+                    setupPhroneButton.Click -= Action_Click;
                     setupPhroneButton.Click += Action_Click;
                 }
                 else
