@@ -81,13 +81,13 @@ namespace Talvetix.IPS.Core
         }
 
         /// <summary>
-        /// Whole seconds, truncated; transfers under one second give 0.
+        /// Seconds, with their fraction; 0 until Stopped is set.
         /// </summary>
-        public long Duration
+        public double Duration
         {
             get
             {
-                return (long)(Stopped - Started).TotalSeconds;
+                return (Stopped - Started).TotalSeconds;
             }
         }
 

@@ -68,6 +68,7 @@ namespace Talvetix.IPS.Core.Data
         private Task DropTables()
         {
             return Task.WhenAll(_repository.DropTableAsync<BeaconReading>(),
+                                _repository.DropTableAsync<StagedBeaconReading>(),
                                 _repository.DropTableAsync<BeaconSnapshot>(),
                                 _repository.DropTableAsync<BeaconTamPairing>(),
                                 _repository.DropTableAsync<DeviceType>(),
@@ -242,7 +243,7 @@ namespace Talvetix.IPS.Core.Data
         {
             var snapshots = new List<BeaconSnapshot>();
 
-            for (int i = 0; i <= _beaconPairedQuantity; i++)
+            for (int i = 1; i <= _beaconPairedQuantity; i++)
             {
                 DateTime dateTime = DateTime.Now;
 

@@ -209,9 +209,15 @@ namespace Talvetix.IPS.Core.Services
             // The handler is attached before connecting so it catches the DeviceConnected event
             // raised during the call. If no event arrives, null is returned.
             _bleAdapter.DeviceConnected += eventHandler;
-            await _bleAdapter.ConnectToDeviceAsync(device, parameters, token);
-            // Not removed if ConnectToDeviceAsync throws.
-            _bleAdapter.DeviceConnected -= eventHandler;
+            try
+            {
+                await _bleAdapter.ConnectToDeviceAsync(device, parameters, token);
+            }
+            finally
+            {
+                // Removed also when ConnectToDeviceAsync throws.
+                _bleAdapter.DeviceConnected -= eventHandler;
+            }
 
             return connectedDevice;
 		}
@@ -243,8 +249,14 @@ namespace Talvetix.IPS.Core.Services
             // Attached before the disconnect call to capture the DeviceDisconnected event; returns
             // null if the event never fires.
             _bleAdapter.DeviceDisconnected += eventHandler;
-            await _bleAdapter.DisconnectDeviceAsync(device);
-            _bleAdapter.DeviceDisconnected -= eventHandler;
+            try
+            {
+                await _bleAdapter.DisconnectDeviceAsync(device);
+            }
+            finally
+            {
+                _bleAdapter.DeviceDisconnected -= eventHandler;
+            }
 
             return disconnectedDevice;
         }

@@ -96,9 +96,8 @@ namespace Talvetix.IPS.Core.Services
         /// <returns></returns>
         async Task<bool> TestSaveBeaconConfiguration(IBLESession session, System.Threading.CancellationToken token)
         {
-            // Because result starts false and is only combined with &&, this method always returns
-            // false whatever the two reads report.
-            bool result = false;
+            // Result starts true and is combined with &&, so it is true when both reads succeed.
+            bool result = true;
             // 1. Perform new configure command.
             Models.Domain.BeaconII beacon = null;
             Models.Domain.BeaconII beacon2 = null;

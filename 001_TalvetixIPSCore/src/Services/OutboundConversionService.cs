@@ -222,11 +222,9 @@ namespace Talvetix.IPS.Core.Services
 
         private BeaconSnapshot ConvertSnapshot(BeaconSnapshot source, BeaconSnapshot target)
         {
-            // Pressure statistics are cast to int before conversion. For example, 101.7 becomes
-            // 101.
-            target.PressureAverage = _conversionService.GetPressure((int)source.PressureAverage);
-            target.PressureMaximum = _conversionService.GetPressure((int)source.PressureMaximum);
-            target.PressureMinimum = _conversionService.GetPressure((int)source.PressureMinimum);
+            target.PressureAverage = _conversionService.GetPressure(source.PressureAverage);
+            target.PressureMaximum = _conversionService.GetPressure(source.PressureMaximum);
+            target.PressureMinimum = _conversionService.GetPressure(source.PressureMinimum);
             target.TemperatureAverage = _conversionService.GetTemperature(source.TemperatureAverage);
             target.TemperatureMaximum = _conversionService.GetTemperature(source.TemperatureMaximum);
             target.TemperatureMinimum = _conversionService.GetTemperature(source.TemperatureMinimum);

@@ -26,16 +26,16 @@ namespace Talvetix.IPS.Core.Utilities
                 {
                     _tokenSource.CancelAfter(TimeSpan.FromMilliseconds(timeout));
                 }
-            }
 
-            return _tokenSource.Token;
+                return _tokenSource.Token;
+            }
         }
 
         public void CancelActivity()
         {
-            if (this.HasActivity)
+            lock (_lock)
             {
-                lock (_lock)
+                if (this.HasActivity)
                 {
                     _tokenSource.Cancel();
                 }
@@ -75,12 +75,15 @@ namespace Talvetix.IPS.Core.Utilities
         /// </summary>
         public void Dispose()
         {
-            if(_tokenSource != null)
+            lock (_lock)
             {
-                CancelActivity();
+                if(_tokenSource != null)
+                {
+                    CancelActivity();
 
-                _tokenSource.Dispose();
-                _tokenSource = null;
+                    _tokenSource.Dispose();
+                    _tokenSource = null;
+                }
             }
         }
     }

@@ -50,7 +50,7 @@ namespace Talvetix.IPS.Core.ViewModels
             _customEndTime = GetEndOfDay();
 
             _displayedRange = 0;
-            _yAxisFormat = "F3";
+            YAxisFormat = "F3";
             _yAxisMin = 0;
             _yAxisMax = 0;
             // An empty data set, so the view has something to bind to before the first load

@@ -475,12 +475,13 @@ namespace Talvetix.IPS.Core.Network.Session
                 // Only events for this session's radio are forwarded; others are ignored.
                 if(device.Id.Equals(_radioId))
                 {
-                    _session.Device = device;
+                    var session = _session;
+                    session.Device = device;
                     // Fire-and-forget, so the event callback is not blocked; exceptions here are
-                    // not observed.
+                    // not observed. The task keeps this session even if the field is cleared.
                     Task.Run(async () =>
                     {
-                        await _session.OnDisconnected();
+                        await session.OnDisconnected();
                     });
                 }
             }

@@ -54,7 +54,7 @@ namespace Talvetix.IPS.Core.Network.Session
                     {
                         break;
                     }
-                    _timePassed += PERIOD;
+                    Interlocked.Add(ref _timePassed, PERIOD);
                     if (_active && token.IsCancellationRequested)
                     {
                         // Cancellation is checked before the timeout, so a cancelled token is
