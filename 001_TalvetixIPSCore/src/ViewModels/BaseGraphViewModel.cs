@@ -22,7 +22,6 @@ namespace Talvetix.IPS.Core.ViewModels
         protected int _displayedRange;
         protected double _yAxisMin;
         protected double _yAxisMax;
-        protected string _yAxisFormat;
         protected TimeframeEnum _lastTimeframe;
         protected TimeframeEnum _timeframe;
         protected bool _showCustomTimeframe;

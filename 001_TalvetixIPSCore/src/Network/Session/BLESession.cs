@@ -337,21 +337,15 @@ namespace Talvetix.IPS.Core.Network.Session
             {
                 if (disposing)
                 {
-                    if (_session != null)
+                    // EndSession unbinds the listener, and disconnects only when there is a device.
+                    try
                     {
-                        try
-                        {
-                            await EndSession();
-                        }
-                        catch (Exception)
-                        {
-                        }
-                        _session = null;
+                        await EndSession();
                     }
-                    else
+                    catch (Exception)
                     {
-                        _adapterService.UnBindEventListener(this);
                     }
+                    _session = null;
                 }
 
                 disposedValue = true;
