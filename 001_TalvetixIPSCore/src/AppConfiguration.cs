@@ -178,7 +178,7 @@ namespace Talvetix.IPS.Core
             /// <summary>
             /// Default presence flag for the seal beacon's presence alarm.
             /// </summary>
-            public const PresenceAlarmEnum DefaultPressenceFlag = PresenceAlarmEnum.PresenceOfLiquid;
+            public const PresenceAlarmEnum DefaultPresenceFlag = PresenceAlarmEnum.PresenceOfLiquid;
             /// <summary>
             /// Noise reduction in IPS ranges from 0 to 0.5 and starts at 0.
             /// </summary>
@@ -191,7 +191,7 @@ namespace Talvetix.IPS.Core
             /// This is the metric counterpart of DefaultHighNoiseReductionValue: 0.5 in/s × 25.4
             /// mm/in = 12.7 mm/s. Keep the two in step.
             /// </summary>
-            public const double DefaultHightNoiseReductionMetricValue = 12.7d;
+            public const double DefaultHighNoiseReductionMetricValue = 12.7d;
 
             /// <summary>
             /// Clock-difference threshold of 3 minutes (180 seconds), stored as a TimeSpan so it
@@ -446,7 +446,7 @@ namespace Talvetix.IPS.Core
             public const string HomeViewModelTitle = "HomeViewModel.Title";
 
             // DeviceClockViewModel
-            public const string DeviceClockViewModeTitle = "DeviceClockViewModel.Title";
+            public const string DeviceClockViewModelTitle = "DeviceClockViewModel.Title";
             public const string DeviceClockViewModelActionTitle = "DeviceClockViewModel.ClockSynchronizeActionTitle";
             public const string DeviceClockViewModelActionMessage = "DeviceClockViewModel.ClockSynchronizeActionMessage";
             public const string DeviceClockViewModelIsSynchronized = "DeviceClockViewModel.ClockIsSynchronized";
@@ -587,7 +587,7 @@ namespace Talvetix.IPS.Core
             public const string LoginViewModelDescription = "LoginViewModel.Description";
             public const string LoginViewModelUserName = "LoginViewModel.Username";
             public const string LoginViewModelPassword = "LoginViewModel.Password";
-            public const string LoginViewModelLoginin = "LoginViewModel.Login";
+            public const string LoginViewModelLogin = "LoginViewModel.Login";
             public const string LoginViewModelLoginError = "LoginViewModel.LoginError";
 
             // CSV Export Headers
@@ -812,7 +812,7 @@ namespace Talvetix.IPS.Core
             public const string DecimalUS = "{0:0.000}";
             /// <summary>
             /// One decimal for metric units, for example 9.7 → "9.7". This should agree with
-            /// GraphDecimalMetric ("F1") and DecimalPrecision_Metricx (1).
+            /// GraphDecimalMetric ("F1") and DecimalPrecision_Metric (1).
             /// </summary>
             public const string DecimalMetric = "{0:0.0}";
 
@@ -843,7 +843,7 @@ namespace Talvetix.IPS.Core
             public const string GraphDecimalUS = "F3";
             public const string GraphDecimalMetric = "F1";
 
-            public static int DecimalPrecision_Metricx = 1;
+            public static int DecimalPrecision_Metric = 1;
             public static int DecimalPrecision_US = 3;
 
             public const string AlarmValue = "{0} {1}";

@@ -75,7 +75,7 @@ namespace Talvetix.IPS.Tests
             // A culture with a decimal comma: the exported alarm value keeps its own column.
             _app.Locale = "de_DE.UTF-8";
             var screens = _app.Screens(DroidHostRun.Pair(BeaconTests.BeaconII, "1234"), "ShowStoredAlarmsTileCommand",
-                "DeleteAlarmsComand", "1", "ExportAlarmHistoryCommand", "DeleteAlarmsComand", "0");
+                "DeleteAlarmsCommand", "1", "ExportAlarmHistoryCommand", "DeleteAlarmsCommand", "0");
 
             Assert.Contains("DeviceAlarmList (2)", screens[10]);
             Assert.Contains("DeviceAlarmList (1)", screens[12]);

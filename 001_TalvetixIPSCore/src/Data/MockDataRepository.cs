@@ -102,7 +102,7 @@ namespace Talvetix.IPS.Core.Data
 
             await InsertBeacons();
             await InsertTams();
-            await InsertBeaconTamParings();
+            await InsertBeaconTamPairings();
             await InsertSnapshots();
             await InsertBeaconIIReadings();
             await InsertSealBeaconReadings();
@@ -221,7 +221,7 @@ namespace Talvetix.IPS.Core.Data
             return _repository.InsertAllAsync(tams);
         }
 
-        private Task InsertBeaconTamParings()
+        private Task InsertBeaconTamPairings()
         {
             var beaconTams = new List<BeaconTamPairing>();
 

@@ -30,41 +30,41 @@ namespace Talvetix.IPS.Core.Network
         {
             // Must equal the bytes read below (1+4+1+1+1+2+4 = 14), or records desync; a trailing
             // partial record is dropped silently.
-            const int sizeOfeReading = 14;
+            const int readingSize = 14;
 
-            while (reader.CanReadBytes(sizeOfeReading))
+            while (reader.CanReadBytes(readingSize))
             {
-                var eReading = new ReadingDataPayload.ReadingData();
-                eReading.ListIndex = reader.ReadByte();
-                eReading.Timestamp = reader.ReadUInt32();
+                var reading = new ReadingDataPayload.ReadingData();
+                reading.ListIndex = reader.ReadByte();
+                reading.Timestamp = reader.ReadUInt32();
                 // Battery voltage is not on the wire; it is derived from the timestamp, e.g. 125 %
                 // 60 = 5, so it always falls in 0 to 59.
-                eReading.BatteryVoltage = Convert.ToByte(eReading.Timestamp % 60);
-                eReading.XAxisVibrationData = reader.ReadByte();
-                eReading.YAxisVibrationData = reader.ReadByte();
-                eReading.ZAxisVibrationData = reader.ReadByte();
-                eReading.TemperatureData = reader.ReadInt16();
-                eReading.RuntimeValue = reader.ReadUInt32();
-                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(eReading);
+                reading.BatteryVoltage = Convert.ToByte(reading.Timestamp % 60);
+                reading.XAxisVibrationData = reader.ReadByte();
+                reading.YAxisVibrationData = reader.ReadByte();
+                reading.ZAxisVibrationData = reader.ReadByte();
+                reading.TemperatureData = reader.ReadInt16();
+                reading.RuntimeValue = reader.ReadUInt32();
+                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(reading);
             }
         }
 
         private void DeserializeSealBeacon(DataPacketReader reader, ReadingDataPayload message)
         {
             // 1+4+1+2+2+2 = 12 bytes per seal record.
-            const int sizeOfeReading = 12;
+            const int readingSize = 12;
 
-            while (reader.CanReadBytes(sizeOfeReading))
+            while (reader.CanReadBytes(readingSize))
             {
-                var eReading = new ReadingDataPayload.ReadingData();
-                eReading.ListIndex = reader.ReadByte();
-                eReading.Timestamp = reader.ReadUInt32();
-                eReading.BatteryVoltage = Convert.ToByte(eReading.Timestamp % 60);
-                eReading.YAxisVibrationData = reader.ReadByte();
-                eReading.PressureData = reader.ReadUInt16();
-                eReading.PresenceOfLiquidData = reader.ReadUInt16();
-                eReading.TemperatureData = reader.ReadInt16();
-                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(eReading);
+                var reading = new ReadingDataPayload.ReadingData();
+                reading.ListIndex = reader.ReadByte();
+                reading.Timestamp = reader.ReadUInt32();
+                reading.BatteryVoltage = Convert.ToByte(reading.Timestamp % 60);
+                reading.YAxisVibrationData = reader.ReadByte();
+                reading.PressureData = reader.ReadUInt16();
+                reading.PresenceOfLiquidData = reader.ReadUInt16();
+                reading.TemperatureData = reader.ReadInt16();
+                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(reading);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Talvetix.IPS.Core.Services
         // Number of milliseconds to wait between tests
         int testDelay = 2000;
         /// <summary>
-        /// Created by the injected factory; Runtest opens one session from it and disposes that
+        /// Created by the injected factory; RunTest opens one session from it and disposes that
         /// session when the tests finish.
         /// </summary>
         IBLESessionFactory _sessionFactory;
@@ -67,7 +67,7 @@ namespace Talvetix.IPS.Core.Services
         /// <summary>
         /// radioId is not used here; the session comes from the factory alone.
         /// </summary>
-        public async Task<bool> Runtest(string radioId, System.Threading.CancellationToken token)
+        public async Task<bool> RunTest(string radioId, System.Threading.CancellationToken token)
         {
             Trace.Message("+++ Running command tests.");
             // All three commands share this one session and it is disposed once they complete; if

@@ -147,7 +147,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<BaseDevice> GetBeaconForTam(Tam tam)
         {
-            var pairing = (await _repository.QueryAsync<BeaconTamParingVO>(Queries.Tams.GetBeaconForTam, tam.TamId)).FirstOrDefault();
+            var pairing = (await _repository.QueryAsync<BeaconTamPairingVO>(Queries.Tams.GetBeaconForTam, tam.TamId)).FirstOrDefault();
             if (pairing == null)
             {
                 return null;
@@ -461,7 +461,7 @@ namespace Talvetix.IPS.Core.Services
         /// readings below minVibrationValue. Null when the beacon has no readings, so the caller
         /// falls back to the snapshot. Values come back in the user's units.
         /// </summary>
-        public async Task<StatisticsVO> GetBeaconStatitics(int beaconId, TrendLineEnum type, double? minVibrationValue)
+        public async Task<StatisticsVO> GetBeaconStatistics(int beaconId, TrendLineEnum type, double? minVibrationValue)
         {
             string averageQuery;
             string minMaxQuery;
@@ -545,12 +545,12 @@ namespace Talvetix.IPS.Core.Services
             return DateTime.UtcNow - new DateTime(ticks, DateTimeKind.Utc) >= SnapshotRefreshInterval;
         }
 
-        public async Task SaveMinimimValueForAveraging(int beaconId, double minimumValue)
+        public async Task SaveMinimumValueForAveraging(int beaconId, double minimumValue)
         {
             await SaveBeaconSetting(beaconId, MinimumValueForAveragingKey, minimumValue);
         }
 
-        public async Task<double> GetMinimimValueForAveraging(int beaconId)
+        public async Task<double> GetMinimumValueForAveraging(int beaconId)
         {
             return await GetBeaconSettingOrDefault(beaconId, MinimumValueForAveragingKey, AppConfiguration.DeviceDefaults.DefaultMinimumVibrationValue);
         }

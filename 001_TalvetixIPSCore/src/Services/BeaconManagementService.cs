@@ -272,7 +272,7 @@ namespace Talvetix.IPS.Core.Services
 
             // Units are converted before the write, and this converted device, not the caller's,
             // is what gets saved locally.
-            BaseDevice converted = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(beacon);
+            BaseDevice converted = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(beacon);
 
             await ExecuteSession(beacon, token, async (session) =>
             {
@@ -291,7 +291,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> ClearBeaconData(BaseDevice beacon, CancellationToken token)
         {
-            beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(beacon);
+            beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(beacon);
 
             string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
@@ -308,7 +308,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> ClearAlarms(BaseDevice device, CancellationToken token)
         {
-            device = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(device);
+            device = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(device);
 
             string radioId = device.Tam.RadioId;
             BLEResponse response = new BLEResponse();
@@ -343,7 +343,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> ResetBeaconRuntime(BeaconII beacon, CancellationToken token)
         {
-            beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<BeaconII>(beacon);
+            beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<BeaconII>(beacon);
 
             string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
@@ -366,7 +366,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> SyncDeviceClock(BaseDevice device, CancellationToken token)
         {
-            device = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(device);
+            device = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(device);
 
             string radioId = device.Tam.RadioId;
             BLEPayloadResponse<ClockDataPayload> response = new BLEPayloadResponse<ClockDataPayload>();
@@ -398,7 +398,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> ResetLiquidPresenceAlarm(SealBeacon beacon, CancellationToken token)
         {
-            beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<SealBeacon>(beacon);
+            beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<SealBeacon>(beacon);
 
             string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
@@ -508,7 +508,7 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ReadingsResult> ReadBeaconReadingsInternal<T>(T beacon, int days, CancellationToken token) where T : BaseDevice
         {
-            beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded<T>(beacon);
+            beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<T>(beacon);
 
             string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<ReadingDataPayload> response = new BLEPayloadResponse<ReadingDataPayload>();
@@ -563,7 +563,7 @@ namespace Talvetix.IPS.Core.Services
             T beacon, 
             CancellationToken token) where T : BaseDevice
         {
-            beacon = UnitsOfMesaureHelper.ConvertToBaseUnitIfNeeded(beacon);
+            beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(beacon);
 
             // The refresh writes onto a mapped copy, so the caller's beacon object is never
             // changed by a partial refresh.

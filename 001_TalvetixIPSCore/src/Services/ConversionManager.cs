@@ -134,7 +134,7 @@ namespace Talvetix.IPS.Core.Services
 
                 if (!IsUSUnits)
                 {
-                    return _conversionService.GetCelciusFromFarenheit(defaultTemperature);
+                    return _conversionService.GetCelsiusFromFahrenheit(defaultTemperature);
                 }
 
                 return defaultTemperature;
@@ -149,7 +149,7 @@ namespace Talvetix.IPS.Core.Services
 
                 if (!IsUSUnits)
                 {
-                    return _conversionService.GetCelciusFromFarenheit(defaultHighTemperature);
+                    return _conversionService.GetCelsiusFromFahrenheit(defaultHighTemperature);
                 }
 
                 return defaultHighTemperature;
@@ -164,7 +164,7 @@ namespace Talvetix.IPS.Core.Services
 
                 if (!IsUSUnits)
                 {
-                    return _conversionService.GetCelciusFromFarenheit(defaultLowTemperature);
+                    return _conversionService.GetCelsiusFromFahrenheit(defaultLowTemperature);
                 }
 
                 return defaultLowTemperature;
@@ -520,7 +520,7 @@ namespace Talvetix.IPS.Core.Services
         {
             if (!IsUSUnits)
             {
-                return _conversionService.GetCelciusFromFarenheit(temperature);
+                return _conversionService.GetCelsiusFromFahrenheit(temperature);
             }
 
             return temperature;
@@ -531,7 +531,7 @@ namespace Talvetix.IPS.Core.Services
             // Convert to USC units
             if (!IsUSUnits)
             {
-                return _conversionService.GetFarenheitFromCelcius(temperature);
+                return _conversionService.GetFahrenheitFromCelsius(temperature);
             }
 
             return temperature;
@@ -557,7 +557,7 @@ namespace Talvetix.IPS.Core.Services
         {
             if (!IsUSUnits && !IsAcceleration)
             {
-                return _conversionService.GetMillimetersFromInches(vibration, AppConfiguration.Formats.DecimalPrecision_Metricx);
+                return _conversionService.GetMillimetersFromInches(vibration, AppConfiguration.Formats.DecimalPrecision_Metric);
             }
 
             return Math.Round(vibration, AppConfiguration.Formats.DecimalPrecision_US);
@@ -643,7 +643,7 @@ namespace Talvetix.IPS.Core.Services
         public int GetCurrentUnitPrecision()
         {
             if (!IsUSUnits)
-                return AppConfiguration.Formats.DecimalPrecision_Metricx;
+                return AppConfiguration.Formats.DecimalPrecision_Metric;
 
             return AppConfiguration.Formats.DecimalPrecision_US;
         }

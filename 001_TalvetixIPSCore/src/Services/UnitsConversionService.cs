@@ -41,14 +41,14 @@ namespace Talvetix.IPS.Core.Services
 			return Math.Round(Length.FromInches(inches).Millimeters, precision);
 		}
 
-		public double GetCelciusFromFarenheit(double f)
+		public double GetCelsiusFromFahrenheit(double f)
 		{
 			// Convert.ToInt32 rounds half to even and drops the fraction, e.g. 100 F (37.78 C)
 			// returns 38.
 			return Convert.ToInt32(Temperature.FromDegreesFahrenheit(f).DegreesCelsius);
 		}
 
-		public double GetFarenheitFromCelcius(double c)
+		public double GetFahrenheitFromCelsius(double c)
 		{
 			return Convert.ToInt32(Temperature.FromDegreesCelsius(c).DegreesFahrenheit);
 		}

@@ -88,7 +88,7 @@ namespace Talvetix.IPS.Core.Services
                 // not overwrite the saved values with the sentinel.
                 if (!currentValue.Equals(valueDoesNotExist))
                 {
-                    await _beaconDataService.SaveMinimimValueForAveraging(beacon.BeaconId, currentValue);
+                    await _beaconDataService.SaveMinimumValueForAveraging(beacon.BeaconId, currentValue);
                     // The old key is removed only after the value has been saved to the database,
                     // so a failed save leaves the value in settings for the next attempt.
                     _settingsRepository.Remove(key);

@@ -270,7 +270,7 @@ namespace Talvetix.IPS.Core.ViewModels
                         // before storing. This mirrors the GetVibration call in LoadBeacon. It is
                         // saved before the device configuration, so it stays stored even if that
                         // later save fails.
-                        await _dataService.SaveMinimimValueForAveraging(_beaconId, _conversionManager.SetVibration(_minimumVibrationValue));
+                        await _dataService.SaveMinimumValueForAveraging(_beaconId, _conversionManager.SetVibration(_minimumVibrationValue));
                         return await _managementService.SaveBeaconConfiguration(_beacon, token);
                     }), "BusyHint.Saving", null, true);
             }
@@ -286,7 +286,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             Beacon = await _dataService.GetBeaconIIById(_beaconId);
             // The stored value is converted to display units, with 2 passed to GetVibration.
-            _minimumVibrationValue = _conversionManager.GetVibration(await _dataService.GetMinimimValueForAveraging(_beaconId), 2);
+            _minimumVibrationValue = _conversionManager.GetVibration(await _dataService.GetMinimumValueForAveraging(_beaconId), 2);
             this.RaiseAllPropertiesChanged();
         }
     }

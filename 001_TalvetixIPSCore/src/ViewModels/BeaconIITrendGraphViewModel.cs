@@ -265,9 +265,9 @@ namespace Talvetix.IPS.Core.ViewModels
 
 		private async Task CalculateStatistics()
 		{
-			var minVelocityForMeanWaveExclusion = await _dataService.GetMinimimValueForAveraging(_beaconId);
+			var minVelocityForMeanWaveExclusion = await _dataService.GetMinimumValueForAveraging(_beaconId);
 
-			_statistics = await _dataService.GetBeaconStatitics(_beaconId, _trendLine, minVelocityForMeanWaveExclusion);
+			_statistics = await _dataService.GetBeaconStatistics(_beaconId, _trendLine, minVelocityForMeanWaveExclusion);
 
 			if(_statistics == null)
 			{

@@ -136,7 +136,7 @@ namespace Talvetix.IPS.Core.ViewModels
             }
         }
 
-        public MvxCommand DeleteAlarmsComand
+        public MvxCommand DeleteAlarmsCommand
         {
             get
             {

@@ -358,7 +358,7 @@ namespace Talvetix.IPS.Core.ViewModels
             }
         }
 
-        private async Task<ResultEnum> StartRefresh(bool shouldSupressBlueToothError)
+        private async Task<ResultEnum> StartRefresh(bool shouldSuppressBluetoothError)
         {
             // Decides which failed results ExecuteOperation does not report. A cancellation
             // requested by the user is always hidden. A disabled-Bluetooth result is hidden only
@@ -370,7 +370,7 @@ namespace Talvetix.IPS.Core.ViewModels
                     return true;
                 }
 
-                if(shouldSupressBlueToothError && r.IsBluetoothDisabled())
+                if(shouldSuppressBluetoothError && r.IsBluetoothDisabled())
                 {
                     return true;
                 }
@@ -393,14 +393,14 @@ namespace Talvetix.IPS.Core.ViewModels
             return result;
         }
 
-        private async Task ExecuteAutoRefresh(bool shouldSupressBlueToothError)
+        private async Task ExecuteAutoRefresh(bool shouldSuppressBluetoothError)
         {
             var latestResult = ResultEnum.Success;
             // Keeps scanning until a pass fails or the user cancels. The list is reloaded after
             // every pass, including the last one.
             do
             {
-                latestResult = await StartRefresh(shouldSupressBlueToothError);
+                latestResult = await StartRefresh(shouldSuppressBluetoothError);
                 await ReloadDataAsync();
             }
             while (latestResult.IsSuccess() && !BaseViewModel.LongRunningTask.IsCanceled);

@@ -223,7 +223,7 @@ namespace Talvetix.IPS.Core.ViewModels
                             // The value is stored exactly as entered, with no SetVibration
                             // conversion. It is written before the device configuration, so it
                             // stays even if that save fails.
-                            await _dataService.SaveMinimimValueForAveraging(_beaconId, _minimumVibrationValue);
+                            await _dataService.SaveMinimumValueForAveraging(_beaconId, _minimumVibrationValue);
                             return await _managementService.SaveBeaconConfiguration(_beacon, token);
                         }), "BusyHint.Saving", null, true);
             }
@@ -235,7 +235,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             Beacon = await _dataService.GetSealBeaconById(_beaconId);
             // The raw stored value is used as is, matching the unconverted save in OnSave.
-            _minimumVibrationValue = await _dataService.GetMinimimValueForAveraging(_beaconId);
+            _minimumVibrationValue = await _dataService.GetMinimumValueForAveraging(_beaconId);
             this.RaiseAllPropertiesChanged();
         }
     }

@@ -129,7 +129,7 @@ namespace Talvetix.IPS.Core.ViewModels
             var config = new GraphConfiguration();
             var dateLabel = "Date";
             var yAxisVibrationLabel = "YAxisVibration";
-            var vibrationLable = "Vibration";
+            var vibrationLabel = "Vibration";
             var temperatureLabel = "Temperature";
             var pressureLabel = "Pressure";
             var yAxisVibrationThreshold = "YAxisVibrationThreshold";
@@ -146,7 +146,7 @@ namespace Talvetix.IPS.Core.ViewModels
             switch (_trendLine)
             {
                 case TrendLineEnum.YAxis:
-                    config.YAxis.Add(GetGraphAxis(yAxisVibrationLabel, GraphLineSizeEnum.Large, GraphLineTypeEnum.LineDots, vibrationLable));
+                    config.YAxis.Add(GetGraphAxis(yAxisVibrationLabel, GraphLineSizeEnum.Large, GraphLineTypeEnum.LineDots, vibrationLabel));
                     break;
                 case TrendLineEnum.Temperature:
                     config.YAxis.Add(GetGraphAxis(temperatureLabel, GraphLineSizeEnum.Large, GraphLineTypeEnum.LineDots));
@@ -258,8 +258,8 @@ namespace Talvetix.IPS.Core.ViewModels
 
         private async Task CalculateStatistics()
         {
-            var minimumForAveraging = await _dataService.GetMinimimValueForAveraging(_beaconId);
-            _statistics = await _dataService.GetBeaconStatitics(_beaconId, _trendLine, minimumForAveraging);
+            var minimumForAveraging = await _dataService.GetMinimumValueForAveraging(_beaconId);
+            _statistics = await _dataService.GetBeaconStatistics(_beaconId, _trendLine, minimumForAveraging);
 
             //if no statistics are returned, it probably means there aren't enough underlying readings.
             //so get the information from the beacon.

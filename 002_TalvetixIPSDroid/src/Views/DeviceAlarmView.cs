@@ -27,7 +27,7 @@ namespace Talvetix.IPS.Droid.Views
 		private void SetupDeleteStoredAlarmsButton()
 		{
 			var trash_button = SetupRightMenuButton(Resource.Drawable.ic_trash);
-			trash_button.Click += (o, e) => MyViewModel.DeleteAlarmsComand.Execute();
+			trash_button.Click += (o, e) => MyViewModel.DeleteAlarmsCommand.Execute();
 		}
 	}
 }

@@ -11,6 +11,6 @@ namespace Talvetix.IPS.Core.Contracts.Services
     {
         BLECounter Stats { get; set; }
         List<BLECounter> AllStats { get; }
-        Task<bool> Runtest(string radioId, CancellationToken token);
+        Task<bool> RunTest(string radioId, CancellationToken token);
     }
 }

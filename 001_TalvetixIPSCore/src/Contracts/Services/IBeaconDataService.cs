@@ -80,7 +80,7 @@ namespace Talvetix.IPS.Core.Contracts.Services
         /// <summary>
         /// minVibrationValue is nullable.
         /// </summary>
-        Task<StatisticsVO> GetBeaconStatitics(int beaconId, TrendLineEnum type, double? minVibrationValue);
+        Task<StatisticsVO> GetBeaconStatistics(int beaconId, TrendLineEnum type, double? minVibrationValue);
         Task<BatteryStatusEnum> GetLastBeaconReadingBatteryLevelOrDefault(int beaconId, bool useConversions);
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Talvetix.IPS.Core.Contracts.Services
         Task SaveSnapshotLastRefreshDateTimeUtc(BaseDevice beacon);
         Task<bool> ShouldRefreshSnapshot(BaseDevice beacon);
 
-        Task SaveMinimimValueForAveraging(int beaconId, double minimumValue);
-        Task<double> GetMinimimValueForAveraging(int beaconId);
+        Task SaveMinimumValueForAveraging(int beaconId, double minimumValue);
+        Task<double> GetMinimumValueForAveraging(int beaconId);
     }
 }

@@ -36,9 +36,9 @@ namespace Talvetix.IPS.Core.Contracts.Services
 		/// <summary>
 		/// Example: 212 degrees Fahrenheit gives 100 degrees Celsius.
 		/// </summary>
-		double GetCelciusFromFarenheit(double f);
+		double GetCelsiusFromFahrenheit(double f);
 
-		double GetFarenheitFromCelcius(double c);
+		double GetFahrenheitFromCelsius(double c);
 
 
 		/// <summary>

@@ -275,7 +275,7 @@ namespace Talvetix.IPS.Core.Network.Session
         {
             var response = await SendReadRequest(OperationCodeEnum.ReadBatteryVoltage, null, token);
 
-            var responseDeserializer = new BatteryVoltagePayReadResponseDeserializer();
+            var responseDeserializer = new BatteryVoltageReadResponseDeserializer();
             return new BLEPayloadResponse<BatteryVoltagePayload>(responseDeserializer.Deserialize(response.Payload));
         }
 

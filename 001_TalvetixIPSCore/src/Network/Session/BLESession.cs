@@ -202,15 +202,15 @@ namespace Talvetix.IPS.Core.Network.Session
                 ClockTimeInSeconds = (UInt32)DateTime.UtcNow.Subtract(AppConfiguration.EPOCH_UTC).TotalSeconds
             };
             var writeResponse = await WriteClockData(payload, token);
-            var readResonse = new BLEPayloadResponse<ClockDataPayload>();
+            var readResponse = new BLEPayloadResponse<ClockDataPayload>();
 
             if (writeResponse.IsSuccess)
             {
-                readResonse = await ReadClockData(token);
+                readResponse = await ReadClockData(token);
             }
-            readResonse.SignalStatus = _lastSignalStatus;
+            readResponse.SignalStatus = _lastSignalStatus;
 
-            return readResonse;
+            return readResponse;
         }
 
         public async Task<BLEResponse> ClearBeaconData(CancellationToken token)
@@ -250,8 +250,8 @@ namespace Talvetix.IPS.Core.Network.Session
 
         public async Task<BLEPayloadResponse<SnapshotDataPayload>> ReadSnapshot(CancellationToken token)
         {
-            var sesssion = await GetConnectedDevice(token);
-            var response = await sesssion.ReadSnapshotData(token);
+            var session = await GetConnectedDevice(token);
+            var response = await session.ReadSnapshotData(token);
             response.SignalStatus = _lastSignalStatus;
             return response;
         }

@@ -6,7 +6,7 @@ using System;
 
 namespace Talvetix.IPS.Core.Utilities
 {
-    public class UnitsOfMesaureHelper
+    public class UnitsOfMeasureHelper
     {
         /// <summary>
         /// Returns the same instance unless the device is metric. Metric devices are replaced by a
