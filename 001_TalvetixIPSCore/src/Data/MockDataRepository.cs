@@ -325,9 +325,9 @@ namespace Talvetix.IPS.Core.Data
             string resourceName = "Talvetix.IPS.Core.Data.Files.BeaconIIReadings.txt";
             string line = string.Empty;
 
-            var beaconIIs = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.BeaconII)).ToList();
+            var sealBeacons = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.BeaconII)).ToList();
 
-            foreach (Beacon beacon in beaconIIs)
+            foreach (Beacon beacon in sealBeacons)
             {
                 Stream stream = assembly.GetManifestResourceStream(resourceName);
                 using (var reader = new StreamReader(stream))
@@ -365,10 +365,10 @@ namespace Talvetix.IPS.Core.Data
 
         private async Task SetIPSData()
         {
-            // Identify all Paired IDev beacons
+            // Identify all paired beacons
             var tams = _repository.SelectAllWithChildrenAsync<Tam>().Result.ToList();
-            var beaconIIDevs = tams.Where(o => o.Beacons.Count > 0).Select(b => b.Beacons.First()).ToList();
-            var beaconII = beaconIIDevs.Where(o => o.DeviceTypeId == DeviceTypeEnum.BeaconII).FirstOrDefault();
+            var pairedBeacons = tams.Where(o => o.Beacons.Count > 0).Select(b => b.Beacons.First()).ToList();
+            var beaconII = pairedBeacons.Where(o => o.DeviceTypeId == DeviceTypeEnum.BeaconII).FirstOrDefault();
 
             // Assign IPS serial
             if(beaconII != null)
@@ -382,8 +382,8 @@ namespace Talvetix.IPS.Core.Data
         private async Task SetAccelerationData()
         {
             var tams = _repository.SelectAllWithChildrenAsync<Tam>().Result.ToList();
-            var beaconIIDevs = tams.Where(o => o.Beacons.Count > 0).Select(b => b.Beacons.First()).ToList();
-            var beaconII = beaconIIDevs.Where(o => o.DeviceTypeId == DeviceTypeEnum.BeaconII && o.SerialNumber != IPSSerialNumber).FirstOrDefault();
+            var pairedBeacons = tams.Where(o => o.Beacons.Count > 0).Select(b => b.Beacons.First()).ToList();
+            var beaconII = pairedBeacons.Where(o => o.DeviceTypeId == DeviceTypeEnum.BeaconII && o.SerialNumber != IPSSerialNumber).FirstOrDefault();
 
             if(beaconII != null)
             {

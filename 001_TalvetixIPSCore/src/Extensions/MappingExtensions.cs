@@ -36,9 +36,9 @@ namespace Talvetix.IPS.Core.Extensions
         public static List<Models.Data.Tam> ToData(this Models.Domain.Tam tam)
         {
             var result = new List<Models.Data.Tam>();
-            var x = tam.Map<Models.Domain.Tam, Models.Data.Tam>();
-            x.IsCurrent = true;
-            result.Add(x);
+            var dataTam = tam.Map<Models.Domain.Tam, Models.Data.Tam>();
+            dataTam.IsCurrent = true;
+            result.Add(dataTam);
 
             return result;
         }
@@ -132,7 +132,7 @@ namespace Talvetix.IPS.Core.Extensions
 
             foreach (var item in source)
             {
-                var beac = new Models.Domain.BeaconAlarm
+                var alarm = new Models.Domain.BeaconAlarm
                 {
                     BeaconId = item.BeaconId,
                     AlarmType = item.AlarmType,
@@ -141,7 +141,7 @@ namespace Talvetix.IPS.Core.Extensions
                     CreateDateTime = item.CreateDateTime
                 };
 
-                result.Add(beac);
+                result.Add(alarm);
             }
 
             return result;
@@ -182,9 +182,9 @@ namespace Talvetix.IPS.Core.Extensions
 
             foreach (var item in source)
             {
-                var beac = item.Map<Models.Data.BeaconReading, T>();
+                var reading = item.Map<Models.Data.BeaconReading, T>();
 
-                result.Add(beac);
+                result.Add(reading);
             }
 
             return result;

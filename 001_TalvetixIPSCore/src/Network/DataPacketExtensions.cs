@@ -252,14 +252,14 @@ namespace Talvetix.IPS.Core.Network
             }
 
             var macAddress = value.Replace(":", "");
-            var byteCount = 12;
-            if (macAddress.Length != byteCount)
+            var hexDigitCount = 12;
+            if (macAddress.Length != hexDigitCount)
             {
                 throw new ArgumentException("Bad pairing mac address: " + value);
             }
 
             var result = new List<byte>();
-            for (int index = 0; index < byteCount; index += 2)
+            for (int index = 0; index < hexDigitCount; index += 2)
             {
                 result.Add(Convert.ToByte(macAddress.Substring(index, 2), 16));
             }

@@ -25,12 +25,12 @@ namespace Talvetix.IPS.Core.Network
             const int dataByteCount = 15;
             var networkHeader = sourceDataPacket.GetRawBytes().Take(headerByteCount);
             var networkData = sourceDataPacket.GetRawBytes().Skip(headerByteCount).ToArray();
-            // The source checksum is excluded from the data. For example, a 40-byte source has 35
-            // data bytes after the header, 34 without the checksum, which gives 2 full parts and a
-            // 4-byte residual.
+            // The source checksum is excluded from the data. For example, a 40-byte source has 36
+            // data bytes after the header, 35 without the checksum, which gives 2 full parts and a
+            // 5-byte residual.
             var unHeaderedBytes = networkData.Length - checksumByteCount;
             var dataPartCount = unHeaderedBytes / dataByteCount;
-            var residualIndex = unHeaderedBytes % dataByteCount;
+            var residualByteCount = unHeaderedBytes % dataByteCount;
 
             var result = new List<DataPacket>( dataPartCount + 1 );
             for (var sequenceIndex = 0; sequenceIndex < dataPartCount; sequenceIndex++)
@@ -43,7 +43,7 @@ namespace Talvetix.IPS.Core.Network
             // pick up the residual bytes as the last network packet
             var residualFragmentIndex = dataPartCount * dataByteCount;
             // A residual of zero still produces a final frame with no data bytes.
-            var residualFragment = networkData.Skip(residualFragmentIndex).Take(residualIndex);
+            var residualFragment = networkData.Skip(residualFragmentIndex).Take(residualByteCount);
             result.Add(CreateDataPacket(networkHeader, residualFragment));
 
             foreach (var item in result)
@@ -59,12 +59,12 @@ namespace Talvetix.IPS.Core.Network
 
         DataPacket CreateDataPacket(IEnumerable<byte> headerBytes, IEnumerable<byte> dataBytes)
         {
-            const byte endPattern = byte.MaxValue;
+            const byte checksumPlaceholder = byte.MaxValue;
             var dataList = new List<byte>(headerBytes);
             dataList.AddRange(dataBytes);
             // This placeholder byte becomes the checksum slot. The size byte is stored before the
             // checksum is computed, because the checksum covers the size byte.
-            dataList.Add(endPattern);
+            dataList.Add(checksumPlaceholder);
 
             dataList.CalculatePacketSize(storeValue: true);
             dataList.CalculateChecksum(storeValue: true);

@@ -48,7 +48,7 @@ namespace Talvetix.IPS.Core.Services
 
 		public async Task<string> ExportBeaconAlarmHistory(string path, BeaconII beacon, CancellationToken token, bool useConversions = true)
 		{
-			var readings = await _dataService.GetBeaconAlarms(beacon.BeaconId);
+			var alarms = await _dataService.GetBeaconAlarms(beacon.BeaconId);
 			// ReplaceExisting overwrites any earlier export at the same path.
 			var file = await _fileService.OpenFile(path, FileAccess.ReadAndWrite, CreationCollisionOption.ReplaceExisting, token);
 			var converter = new AlarmValueValueConverter();
@@ -64,10 +64,10 @@ namespace Talvetix.IPS.Core.Services
 
 				streamWriter.WriteLine(beaconHeaderLine);
 
-				foreach (var reading in readings)
+				foreach (var alarm in alarms)
 				{
 					var line = string.Format(CultureInfo.InvariantCulture,
-						"{0}, {1}, {2}", reading.AlarmType.ToString(), reading.AlarmTime.ToString("yyyy-MM-dd HH:mm:ss"), converter.Convert(reading.AlarmType, typeof(AlarmTypeEnum), reading.AlarmValue, culture).ToString());
+						"{0}, {1}, {2}", alarm.AlarmType.ToString(), alarm.AlarmTime.ToString("yyyy-MM-dd HH:mm:ss"), converter.Convert(alarm.AlarmType, typeof(AlarmTypeEnum), alarm.AlarmValue, culture).ToString());
 
 					streamWriter.WriteLine(line);
 				}
@@ -80,7 +80,7 @@ namespace Talvetix.IPS.Core.Services
 
 		public async Task<string> ExportBeaconAlarmHistory(string path, SealBeacon beacon, CancellationToken token, bool useConversions = true)
 		{
-			var readings = await _dataService.GetBeaconAlarms(beacon.BeaconId);
+			var alarms = await _dataService.GetBeaconAlarms(beacon.BeaconId);
 
 			// Disposing the writer also flushes and closes the opened file stream before the path
 			// is returned.
@@ -93,10 +93,10 @@ namespace Talvetix.IPS.Core.Services
 				var converter = new AlarmValueValueConverter();
 				var culture = CultureInfo.InvariantCulture;
 
-				foreach (var reading in readings)
+				foreach (var alarm in alarms)
 				{
 					var line = string.Format(CultureInfo.InvariantCulture, 
-						"{0}, {1}, {2}", reading.AlarmType.ToString(), reading.AlarmTime.ToString("yyyy-MM-dd HH:mm:ss"), converter.Convert(reading.AlarmType, typeof(AlarmTypeEnum), reading.AlarmValue, culture).ToString());
+						"{0}, {1}, {2}", alarm.AlarmType.ToString(), alarm.AlarmTime.ToString("yyyy-MM-dd HH:mm:ss"), converter.Convert(alarm.AlarmType, typeof(AlarmTypeEnum), alarm.AlarmValue, culture).ToString());
 
 					streamWriter.WriteLine(line);
 				}

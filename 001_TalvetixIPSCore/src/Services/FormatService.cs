@@ -86,14 +86,12 @@ namespace Talvetix.IPS.Core.Services
 			return FormatHour(delta.TotalSeconds);
 		}
 
-		public string FormatRuntimeDay(int hours)
+		public string FormatRuntimeDay(int days)
 		{
-			// Despite the name, the input is split into 365-unit groups, e.g. 400 gives "1" year
-			// plus "35" days.
 			string result = "0 " + _day;
 
-			int partialYear = hours % 365;
-			int numberOfYears = hours / 365;
+			int partialYear = days % 365;
+			int numberOfYears = days / 365;
 
 			if (numberOfYears == 0 && partialYear == 0)
 			{

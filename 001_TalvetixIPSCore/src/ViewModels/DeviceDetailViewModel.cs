@@ -126,7 +126,7 @@ namespace Talvetix.IPS.Core.ViewModels
                         // Refresh is paused before the dialog; "No" maps to RefreshCommand, which
                         // toggles refresh back to its earlier state.
                         await CheckAutoRefresh();
-                        DialogConfiguration o = new DialogConfiguration
+                        DialogConfiguration dialogConfiguration = new DialogConfiguration
                         {
                             Message = "Common.AreYouSureClearData",
                             YesLabel = "Common.Yes",
@@ -135,7 +135,7 @@ namespace Talvetix.IPS.Core.ViewModels
                             NoCommand = RefreshCommand
                         };
 
-                        await _dialogService.ShowDialog(o);
+                        await _dialogService.ShowDialog(dialogConfiguration);
                     });
             }
         }
@@ -149,13 +149,13 @@ namespace Talvetix.IPS.Core.ViewModels
                         ResultEnum result = await ClearBeaconData();
                         if (result.IsSuccess())
                         {
-                            DialogConfiguration o = new DialogConfiguration
+                            DialogConfiguration dialogConfiguration = new DialogConfiguration
                             {
                                 Message = "BeaconDetails.DataCleared",
                                 YesLabel = "Common.Ok",
                                 YesCommand = RefreshCommand
                             };
-                            await _dialogService.ShowDialog(o);
+                            await _dialogService.ShowDialog(dialogConfiguration);
                         }
                         else if (result.IsRequestCanceled() || result == ResultEnum.Failure)
                         {
@@ -203,13 +203,13 @@ namespace Talvetix.IPS.Core.ViewModels
                 {
                     message = string.Format(TextSource.GetText("BeaconDetails.FastReadingsDownloaded"), result.NewReadings);
                 }
-                DialogConfiguration o = new DialogConfiguration
+                DialogConfiguration dialogConfiguration = new DialogConfiguration
                 {
                     Message = message,
                     YesLabel = "Common.Ok",
                     YesCommand = RefreshCommand
                 };
-                await _dialogService.ShowDialog(o);
+                await _dialogService.ShowDialog(dialogConfiguration);
             }
             else if (result.Result.IsRequestCanceled() || result.Result == ResultEnum.Failure)
             {

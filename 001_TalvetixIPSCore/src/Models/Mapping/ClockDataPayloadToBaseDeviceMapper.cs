@@ -20,13 +20,13 @@ namespace Talvetix.IPS.Core.Models.Mapping
         public T Map(IMappingContext<ClockDataPayload, T> context)
         {
             // Read the device's clock datetime
-            var deviceDateTime = context.Source.Map<ClockDataPayload, TimeSpan>();
+            var deviceTime = context.Source.Map<ClockDataPayload, TimeSpan>();
 
             // Calculate the time difference between the current time and the device
-            var currentDateTime = DateTime.UtcNow - AppConfiguration.EPOCH_UTC ;
+            var currentTime = DateTime.UtcNow - AppConfiguration.EPOCH_UTC ;
 	        // A positive result means the device clock is behind the tablet. For example, 1000 s
 	        // on the tablet against 990 s on the device gives +10 s.
-	        context.Destination.ClockTimeDifference = currentDateTime - deviceDateTime;
+	        context.Destination.ClockTimeDifference = currentTime - deviceTime;
 
             return context.Destination;
         }

@@ -10,9 +10,7 @@ namespace Talvetix.IPS.Core.Models.Mapping
     public static class MappingConfig
     {
         /// <summary>
-        /// See here for a basic quick start for using the Expression Map library:
-        ///
-        /// http://mapperly.codeplex.com/wikipage?title=GettingStarted
+        /// Registers the ExpressMapper mappings between the data, domain and payload objects.
         /// </summary>
         public static void Register()
         {

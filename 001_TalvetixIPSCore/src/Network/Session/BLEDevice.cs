@@ -424,8 +424,8 @@ namespace Talvetix.IPS.Core.Network.Session
             // Writes wait up to 30000 ms. Reads use the 5000 ms default, and that limit applies to
             // silence between packets, not to the whole transfer.
             var responsePayload = await SendRequest(requestPacket, token, 30000); // 30-seconds for writes.
-            var responseSerializer = new CommandResponseDeserializer();
-            var responseCommand = responseSerializer.Deserialize(responsePayload);
+            var responseDeserializer = new CommandResponseDeserializer();
+            var responseCommand = responseDeserializer.Deserialize(responsePayload);
             // Any result code other than Success leaves the result at the default of a new
             // BLEResponse.
             if (responseCommand.ResultCode == ResultCodeEnum.Success)
