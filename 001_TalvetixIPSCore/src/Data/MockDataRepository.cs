@@ -118,36 +118,36 @@ namespace Talvetix.IPS.Core.Data
                     DeviceTypeId = DeviceTypeEnum.BeaconII,
                     DeviceTypeName = BEACON_II_NAME,
                     DeviceTypeShortName = "B",
-                    TemperatureDefaultValue = 185,
-                    TemperatureLowValue = 0,
-                    TemperatureHighValue = 200,
-                    VibrationDefaultValue = 0.38,
-                    VibrationLowValue = 0.01,
-                    VibrationHighValue = 1.0,
-                    PressureDefaultValue = 250,
-                    PressureLowValue = 0,
-                    PressureHighValue = 500,
-                    ReadIntervalDefaultValue = 5,
-                    ReadIntervalLowValue = 1,
-                    ReadIntervalHighValue = 60
+                    TemperatureDefaultValue = AppConfiguration.DeviceDefaults.DefaultTemperature,
+                    TemperatureLowValue = AppConfiguration.DeviceDefaults.DefaultLowTemperature,
+                    TemperatureHighValue = AppConfiguration.DeviceDefaults.DefaultHighTemperature,
+                    VibrationDefaultValue = AppConfiguration.DeviceDefaults.DefaultVibration,
+                    VibrationLowValue = AppConfiguration.DeviceDefaults.DefaultLowVibration,
+                    VibrationHighValue = AppConfiguration.DeviceDefaults.DefaultHighVibration,
+                    PressureDefaultValue = AppConfiguration.DeviceDefaults.DefaultPressure,
+                    PressureLowValue = AppConfiguration.DeviceDefaults.DefaultLowPressure,
+                    PressureHighValue = AppConfiguration.DeviceDefaults.DefaultHighPressure,
+                    ReadIntervalDefaultValue = AppConfiguration.DeviceDefaults.DefaultReadInterval,
+                    ReadIntervalLowValue = AppConfiguration.DeviceDefaults.DefaultLowReadInterval,
+                    ReadIntervalHighValue = AppConfiguration.DeviceDefaults.DefaultHighReadInterval
                 },
                 new DeviceType
                 {
                     DeviceTypeId = DeviceTypeEnum.Seal,
                     DeviceTypeName = SEAL_BEACON_NAME,
                     DeviceTypeShortName = "BP",
-                    TemperatureDefaultValue = 185,
-                    TemperatureLowValue = 0,
-                    TemperatureHighValue = 200,
-                    VibrationDefaultValue = 0.38,
-                    VibrationLowValue = 0.01,
-                    VibrationHighValue = 1.0,
-                    PressureDefaultValue = 250,
-                    PressureLowValue = 0,
-                    PressureHighValue = 500,
-                    ReadIntervalDefaultValue = 5,
-                    ReadIntervalLowValue = 1,
-                    ReadIntervalHighValue = 60
+                    TemperatureDefaultValue = AppConfiguration.DeviceDefaults.DefaultTemperature,
+                    TemperatureLowValue = AppConfiguration.DeviceDefaults.DefaultLowTemperature,
+                    TemperatureHighValue = AppConfiguration.DeviceDefaults.DefaultHighTemperature,
+                    VibrationDefaultValue = AppConfiguration.DeviceDefaults.DefaultVibration,
+                    VibrationLowValue = AppConfiguration.DeviceDefaults.DefaultLowVibration,
+                    VibrationHighValue = AppConfiguration.DeviceDefaults.DefaultHighVibration,
+                    PressureDefaultValue = AppConfiguration.DeviceDefaults.DefaultPressure,
+                    PressureLowValue = AppConfiguration.DeviceDefaults.DefaultLowPressure,
+                    PressureHighValue = AppConfiguration.DeviceDefaults.DefaultHighPressure,
+                    ReadIntervalDefaultValue = AppConfiguration.DeviceDefaults.DefaultReadInterval,
+                    ReadIntervalLowValue = AppConfiguration.DeviceDefaults.DefaultLowReadInterval,
+                    ReadIntervalHighValue = AppConfiguration.DeviceDefaults.DefaultHighReadInterval
                 }
             };
 
@@ -178,7 +178,7 @@ namespace Talvetix.IPS.Core.Data
             beacon.UpdateDateTime = DateTime.UtcNow;
             devices.Add(beacon);
 
-            int[] allowedDeviceTypes = { 1, 2 };
+            int[] allowedDeviceTypes = { (int)DeviceTypeEnum.BeaconII, (int)DeviceTypeEnum.Seal };
             for (var i = 3; i <= _beaconPairedQuantity; i++)
             {
                 DateTime dateTime = DateTime.Now;

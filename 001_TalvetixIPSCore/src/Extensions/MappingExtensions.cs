@@ -98,7 +98,7 @@ namespace Talvetix.IPS.Core.Extensions
         public static bool IsMacAddress(this AdvertisementRecord value)
         {
             // Manufacturer FF and 6 bytes [XX-XX-XX-XX-XX-XX]
-            if (value.Type == AdvertisementRecordType.ManufacturerSpecificData && value.Data.Count() == 6)
+            if (value.Type == AdvertisementRecordType.ManufacturerSpecificData && value.Data.Count() == DataPacketConstants.MacAddressByteSize)
             {
                 return true;
             }
@@ -201,10 +201,10 @@ namespace Talvetix.IPS.Core.Extensions
         public static double ToBatteryVoltage(this byte source, bool fullRange = false)
         {
             var d = (double)source;
-            var max = fullRange ? 256.0 : 59.0;
+            var max = fullRange ? AppConfiguration.Transformations.BatteryIntervalFull : AppConfiguration.Transformations.BatteryInterval;
             // Linear map onto 2.2 V and up. With the default scale, byte 59 gives 2.2 + 1.8 = 4.0
             // V. With the full scale, 128 gives 2.2 + 0.9 = 3.1 V.
-            return (1.7999999999999998 / max) * d + 2.2;
+            return ((AppConfiguration.Transformations.BatteryHigh - AppConfiguration.Transformations.BatteryLow) / max) * d + AppConfiguration.Transformations.BatteryLow;
         }
 
         /// Domain battery logic

@@ -14,9 +14,9 @@ namespace Talvetix.IPS.Core.Network
         private const string BatchInProgress = "Batch in progress. Commit or abandon required.";
         private const string MissingPackets = "Network packets are missing or invalid.";
 
-        readonly OrderedDataPacketList _dataPackets = new OrderedDataPacketList(60);
-        readonly List<byte> _batchBuffer = new List<byte>(1200); // 60 * (20 - 2 - 3)
-        readonly List<byte> _commitBuffer = new List<byte>(362880); // 360 * (20 - 2 - 3)
+        readonly OrderedDataPacketList _dataPackets = new OrderedDataPacketList(DataPacketConstants.NetworkPacketBatchCount);
+        readonly List<byte> _batchBuffer = new List<byte>(DataPacketConstants.NetworkPacketBatchSize);
+        readonly List<byte> _commitBuffer = new List<byte>(DataPacketConstants.LargeDataSize);
         IDataPacket _referenceDataPacket;
         bool _dataPacketsNeedToBeAssembled;
         bool _lastDataPacketHasBeenReceived;

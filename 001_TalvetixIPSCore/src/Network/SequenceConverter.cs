@@ -29,7 +29,7 @@ namespace Talvetix.IPS.Core.Network
         {
             // A SequenceID above 0x7FF reaches bit 15 after the shift and would read back as
             // end-of-sequence.
-            int sid = SequenceID << 4;
+            int sid = SequenceID << DataPacketConstants.InstanceBitCount;
             int iid = InstanceID & 0x0F;
 
             // For example, SequenceID 5 with InstanceID 3 gives 0x0053 before conversion to
@@ -45,14 +45,14 @@ namespace Talvetix.IPS.Core.Network
 
         public static bool ToEndOfSequence(UInt16 hostOrderedValue)
         {
-            return (hostOrderedValue & 0x8000) != 0; //if EOS is set, return true, else return false
+            return (hostOrderedValue & DataPacketConstants.EndOfSequenceMask) != 0; //if EOS is set, return true, else return false
         }
 
         public static UInt16 ToSequenceID(UInt16 hostOrderedValue)
         {
-            hostOrderedValue = (UInt16) (hostOrderedValue & ~0x8000); //clear the end of sequence marker, before processing
+            hostOrderedValue = (UInt16) (hostOrderedValue & ~DataPacketConstants.EndOfSequenceMask); //clear the end of sequence marker, before processing
             // For example, 0x8053 becomes 0x0053 after the mask, which gives SequenceID 5.
-            return (UInt16) (hostOrderedValue >> 4); //move sequence ID from first 12 bits to rightmost position before returning
+            return (UInt16) (hostOrderedValue >> DataPacketConstants.InstanceBitCount); //move sequence ID from first 12 bits to rightmost position before returning
         }
 
         public static byte ToInstanceID(UInt16 hostOrderedValue)

@@ -101,7 +101,7 @@ namespace Talvetix.IPS.Core.Network
 
             // The asset tag is a fixed 16-character field and is read in full, whatever its
             // content.
-            message.AssetTagInfo = reader.ReadChars(16);
+            message.AssetTagInfo = reader.ReadChars(DataPacketConstants.AssetTagNameMaxLength);
 
             message.RedLedStatus = reader.ReadByte();
             message.YellowLedStatus = reader.ReadByte();

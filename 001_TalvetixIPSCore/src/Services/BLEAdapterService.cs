@@ -25,7 +25,7 @@ namespace Talvetix.IPS.Core.Services
         {
             _bleAdapter = bleAdapter;
             // Scans stop after 10000 ms.
-            _bleAdapter.ScanTimeout = 10000;
+            _bleAdapter.ScanTimeout = AppConfiguration.Network.ScanTime;
 			_bleAdapter.ScanMode = ScanMode.LowLatency;
             _bleDeviceFactory = bleDeviceFactory;
 			// Attaches an empty handler to DeviceDiscovered; it does nothing with discovered

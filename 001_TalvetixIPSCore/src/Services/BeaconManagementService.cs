@@ -450,11 +450,11 @@ namespace Talvetix.IPS.Core.Services
             Stack<Task> tasks = new Stack<Task>();
             // Capacity 1 runs the device refreshes one after another, so only one session is
             // opened at a time.
-            TaskQueue taskQueue = new TaskQueue(quantity: 1);
+            TaskQueue taskQueue = new TaskQueue(quantity: AppConfiguration.TaskDefaults.DefaultRefreshDeviceConcurrentTasks);
 
             // Each discovered device gets at most 20 seconds, i.e. 20000 ms, before its own
             // refresh is cancelled.
-            var timeout = TimeSpan.FromMilliseconds(20000);
+            var timeout = TimeSpan.FromMilliseconds(AppConfiguration.TaskDefaults.DefaultRefreshDeviceTaskTimeout);
 
             newTams.ForEach(t =>
             {

@@ -38,7 +38,7 @@ namespace Talvetix.IPS.Core.Services
             {
                 // Defaults are held in US units and only converted when metric is selected, so
                 // each value has a single source.
-                double defaultPressure = 250d;
+                double defaultPressure = AppConfiguration.DeviceDefaults.DefaultPressure;
 
                 if (!IsUSUnits)
                 {
@@ -53,7 +53,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                double highPressure = 500d;
+                double highPressure = AppConfiguration.DeviceDefaults.DefaultHighPressure;
 
                 if (!IsUSUnits)
                 {
@@ -68,7 +68,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                double lowPressure = 0d;
+                double lowPressure = AppConfiguration.DeviceDefaults.DefaultLowPressure;
 
                 if (!IsUSUnits)
                 {
@@ -83,7 +83,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int readingInterval = 5;
+                int readingInterval = AppConfiguration.DeviceDefaults.DefaultReadInterval;
 
                 if (!IsUSUnits)
                 {
@@ -100,7 +100,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int readingInterval = 60;
+                int readingInterval = AppConfiguration.DeviceDefaults.DefaultHighReadInterval;
 
                 if (!IsUSUnits)
                 {
@@ -115,7 +115,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int readingInterval = 1;
+                int readingInterval = AppConfiguration.DeviceDefaults.DefaultLowReadInterval;
 
                 if (!IsUSUnits)
                 {
@@ -130,7 +130,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                double defaultTemperature = 185d;
+                double defaultTemperature = AppConfiguration.DeviceDefaults.DefaultTemperature;
 
                 if (!IsUSUnits)
                 {
@@ -145,7 +145,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                double defaultHighTemperature = 200d;
+                double defaultHighTemperature = AppConfiguration.DeviceDefaults.DefaultHighTemperature;
 
                 if (!IsUSUnits)
                 {
@@ -160,7 +160,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                double defaultLowTemperature = 0d;
+                double defaultLowTemperature = AppConfiguration.DeviceDefaults.DefaultLowTemperature;
 
                 if (!IsUSUnits)
                 {
@@ -177,7 +177,7 @@ namespace Talvetix.IPS.Core.Services
             {
                 // With velocity selected the defaults are 0.38 / 1 / 0.01; with acceleration they
                 // are 1 / 16 / 0, which are never converted.
-                var defaultVibration = IsVelocity ? 0.38 : 1d;
+                var defaultVibration = IsVelocity ? AppConfiguration.DeviceDefaults.DefaultVibration : AppConfiguration.DeviceDefaults.DefaultVibrationAcceleration;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits && !IsAcceleration)
@@ -193,7 +193,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                var defaultHighVibration = IsVelocity ? 1d : 16d;
+                var defaultHighVibration = IsVelocity ? AppConfiguration.DeviceDefaults.DefaultHighVibration : AppConfiguration.DeviceDefaults.DefaultHighVibrationAcceleration;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits && !IsAcceleration)
@@ -209,7 +209,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                var defaultLowVibration = IsVelocity ? 0.01 : 0d;
+                var defaultLowVibration = IsVelocity ? AppConfiguration.DeviceDefaults.DefaultLowVibration : AppConfiguration.DeviceDefaults.DefaultLowVibrationAcceleration;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits && !IsAcceleration)
@@ -225,7 +225,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultRuntime = 0;
+                int defaultRuntime = AppConfiguration.DeviceDefaults.DefaultRuntime;
 
                 if (!IsUSUnits)
                 {
@@ -242,7 +242,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultRuntime = 1095;
+                int defaultRuntime = AppConfiguration.DeviceDefaults.DefaultHighRuntime;
 
                 if (!IsUSUnits)
                 {
@@ -257,7 +257,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultRuntime = 0;
+                int defaultRuntime = AppConfiguration.DeviceDefaults.DefaultLowRuntime;
 
                 if (!IsUSUnits)
                 {
@@ -272,7 +272,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultReadingsPerAverage = 2;
+                int defaultReadingsPerAverage = AppConfiguration.DeviceDefaults.DefaultReadingsPerAverage;
 
                 // No unit of measure conversion required
                 return defaultReadingsPerAverage;
@@ -283,7 +283,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultHighReadingsPerAverage = 8;
+                int defaultHighReadingsPerAverage = AppConfiguration.DeviceDefaults.DefaultHighReadingsPerAverage;
 
                 // No unit of measure conversion required
                 return defaultHighReadingsPerAverage;
@@ -294,7 +294,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultLowReadingsPerAverage = 1;
+                int defaultLowReadingsPerAverage = AppConfiguration.DeviceDefaults.DefaultLowReadingsPerAverage;
 
                 // No unit of measure conversion required
                 return defaultLowReadingsPerAverage;
@@ -305,7 +305,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultAlarmResetInterval = 0;
+                int defaultAlarmResetInterval = AppConfiguration.DeviceDefaults.DefaultAlarmResetInterval;
 
                 // No unit of measure conversion required
                 return defaultAlarmResetInterval;
@@ -316,7 +316,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultAlarmResetInterval = 336;
+                int defaultAlarmResetInterval = AppConfiguration.DeviceDefaults.DefaultHighAlarmResetInterval;
 
                 // No unit of measure conversion required
                 return defaultAlarmResetInterval;
@@ -327,7 +327,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                int defaultAlarmResetInterval = 1;
+                int defaultAlarmResetInterval = AppConfiguration.DeviceDefaults.DefaultLowAlarmResetInterval;
 
                 // No unit of measure conversion required
                 return defaultAlarmResetInterval;
@@ -342,7 +342,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                var defaultVibration = 0.38;
+                var defaultVibration = AppConfiguration.DeviceDefaults.DefaultRuntimeVibrationVelocity;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits)
@@ -358,7 +358,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                var defaultVibration = 1d;
+                var defaultVibration = AppConfiguration.DeviceDefaults.DefaultHighRuntimeVibrationVelocity;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits)
@@ -374,7 +374,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                var defaultVibration = 0.01;
+                var defaultVibration = AppConfiguration.DeviceDefaults.DefaultLowRuntimeVibrationVelocity;
 
                 // USING INTERNATIONAL UNITS
                 if (!IsUSUnits)
@@ -393,7 +393,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                return 1d;
+                return AppConfiguration.DeviceDefaults.DefaultRuntimeVibrationAcceleration;
             }
         }
 
@@ -401,7 +401,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                return 16d;
+                return AppConfiguration.DeviceDefaults.DefaultHighRuntimeVibrationAcceleration;
             }
         }
 
@@ -409,7 +409,7 @@ namespace Talvetix.IPS.Core.Services
         {
             get
             {
-                return 0d;
+                return AppConfiguration.DeviceDefaults.DefaultLowRuntimeVibrationAcceleration;
             }
         }
 

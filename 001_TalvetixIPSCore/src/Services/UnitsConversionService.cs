@@ -31,12 +31,12 @@ namespace Talvetix.IPS.Core.Services
 			return Math.Round(Pressure.FromBars(pressure).PoundsForcePerSquareInch);
 		}
 
-		public double GetInchesFromMillimeters(double millimeters, int precision = 4)
+		public double GetInchesFromMillimeters(double millimeters, int precision = PRECISION)
 		{
 			return Math.Round(Length.FromMillimeters(millimeters).Inches, precision);
 		}
 
-		public double GetMillimetersFromInches(double inches, int precision = 4)
+		public double GetMillimetersFromInches(double inches, int precision = PRECISION)
 		{
 			return Math.Round(Length.FromInches(inches).Millimeters, precision);
 		}

@@ -12,7 +12,7 @@ namespace Talvetix.IPS.Core.Utilities
         object _lock = new object();
         CancellationTokenSource _tokenSource = null;
 
-        public CancellationToken StartActivity(int timeout = 60000 /*60s*/)
+        public CancellationToken StartActivity(int timeout = AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout /*60s*/)
         {
             lock (_lock)
             {

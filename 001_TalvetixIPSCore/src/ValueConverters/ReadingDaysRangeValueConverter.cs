@@ -14,16 +14,16 @@ namespace Talvetix.IPS.Core.ValueConverters
         protected override int Convert(int value, Type targetType, object parameter, CultureInfo culture)
         {
             // 2190 is 6 × 365, so leap days are not counted.
-            int max = 2190; // 6 years
-            int min = 1;
+            int max = AppConfiguration.DeviceDefaults.DefaultHighReadingDays; // 6 years
+            int min = AppConfiguration.DeviceDefaults.DefaultLowReadingDays;
 
             return this.ConvertTo(min, max, value);
         }
 
         protected override int ConvertBack(int value, Type targetType, object parameter, CultureInfo culture)
         {
-            int max = 2190; // 6 years
-            int min = 1;
+            int max = AppConfiguration.DeviceDefaults.DefaultHighReadingDays; // 6 years
+            int min = AppConfiguration.DeviceDefaults.DefaultLowReadingDays;
 
             return this.ConvertBack(min, max, value);
         }

@@ -204,7 +204,7 @@ namespace Talvetix.IPS.Core.ViewModels
                         Subject = subject,
                         Body = body,
                         ExportWith = TextSource.GetText("DeviceExportViewModel.ExportWith"),
-                        ActionCode = 100
+                        ActionCode = AppConfiguration.ShareActionCode.ShareGraph
                     });
                 });
             }
@@ -345,16 +345,16 @@ namespace Talvetix.IPS.Core.ViewModels
             switch (Timeframe)
             {
                 case TimeframeEnum.Day:
-                    DisplayedRange = 24;
+                    DisplayedRange = AppConfiguration.Graph.DayRange;
                     break;
                 case TimeframeEnum.Week:
-                    DisplayedRange = 7;
+                    DisplayedRange = AppConfiguration.Graph.WeekRange;
                     break;
                 case TimeframeEnum.Month:
-                    DisplayedRange = 30;
+                    DisplayedRange = AppConfiguration.Graph.MonthRange;
                     break;
                 case TimeframeEnum.Custom:
-                    DisplayedRange = 0;
+                    DisplayedRange = AppConfiguration.Graph.CustomRange;
                     break;
                 default:
                     DisplayedRange = 7;
@@ -370,13 +370,13 @@ namespace Talvetix.IPS.Core.ViewModels
             switch (Timeframe)
             {
                 case TimeframeEnum.Day:
-                    return 6;
+                    return AppConfiguration.Graph.DayDisplayInterval;
                 case TimeframeEnum.Week:
-                    return 2;
+                    return AppConfiguration.Graph.WeekDisplayInterval;
                 case TimeframeEnum.Month:
-                    return 7;
+                    return AppConfiguration.Graph.MonthDisplayInterval;
                 case TimeframeEnum.Custom:
-                    return 6;
+                    return AppConfiguration.Graph.CustomDisplayInterval;
                 default:
                     return 1;
             }
@@ -407,7 +407,7 @@ namespace Talvetix.IPS.Core.ViewModels
         protected double CalculateMaxPadding(double max)
         {
             // For example, 10 becomes 11.5. A negative max moves further down.
-            return max + max * 0.15;
+            return max + max * AppConfiguration.Graph.YAxisPadding;
         }
     }
 }

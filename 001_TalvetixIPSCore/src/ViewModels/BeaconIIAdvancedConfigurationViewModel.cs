@@ -98,7 +98,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 if (VelocityType == VelocityTypeEnum.Acceleration)
                 {
-                    return 1d;
+                    return AppConfiguration.DeviceDefaults.DefaultRuntimeVibrationAcceleration;
                 }
                 else
                 {

@@ -102,10 +102,10 @@ namespace Talvetix.IPS.Core.ViewModels
     {
       // The sensor stores the run-time limit in hours while the screen shows whole days, so 72
       // stored reads as 3 and entering 3 stores 72.
-      get { return _beacon.RuntimeThreshold / 24; }
+      get { return _beacon.RuntimeThreshold / AppConfiguration.DeviceDefaults.DefaultRuntimeTimeInterval; }
       // The stored value is always a multiple of 24, which keeps the getter's integer division
       // exact.
-      set { SetProperty(newValue => _beacon.RuntimeThreshold = newValue, _beacon.RuntimeThreshold, value * 24); }
+      set { SetProperty(newValue => _beacon.RuntimeThreshold = newValue, _beacon.RuntimeThreshold, value * AppConfiguration.DeviceDefaults.DefaultRuntimeTimeInterval); }
     }
 
     public bool RuntimeThresholdEnabled
@@ -157,7 +157,7 @@ namespace Talvetix.IPS.Core.ViewModels
         await ExecuteOperation(Task.Run(async () =>
         {
           // The refresh is given 60 seconds before its token cancels.
-          var cancelToken = LongRunningTask.StartActivity(60000);
+          var cancelToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
           return await _managementService.RefreshBeaconConfig(Beacon, cancelToken);
         }), "BusyHint.RefreshingConfig", null, true);
           
@@ -178,7 +178,7 @@ namespace Talvetix.IPS.Core.ViewModels
       {
         result = await ExecuteOperation(Task.Run(async () =>
         {
-          var cancelToken = LongRunningTask.StartActivity(60000);
+          var cancelToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
           return await _managementService.SaveBeaconConfiguration(_beacon, cancelToken);
         }), "BusyHint.Saving", null, true);
       }
@@ -226,9 +226,9 @@ namespace Talvetix.IPS.Core.ViewModels
     {
       // A limit read from the sensor that is not a whole number of days is rounded down, so 50
       // hours becomes 48, shown as 2 days.
-      if (runTimeThreshold %24 != 0)
+      if (runTimeThreshold % AppConfiguration.DeviceDefaults.DefaultRuntimeTimeInterval != 0)
       {
-        runTimeThreshold = (runTimeThreshold/24)*24;
+        runTimeThreshold = (runTimeThreshold/AppConfiguration.DeviceDefaults.DefaultRuntimeTimeInterval)*AppConfiguration.DeviceDefaults.DefaultRuntimeTimeInterval;
         // Marking the screen dirty signals that the rounded value differs from what the sensor
         // holds and still needs saving.
         IsDirty = true;

@@ -299,7 +299,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 {
                     // Uses -1 here and in RefreshBeacon, where the clock and clear operations use
                     // 60000.
-                    var cancellationToken = LongRunningTask.StartActivity(-1);
+                    var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.NoTaskTimeout);
 
                     // Get the number of days of readings since the last time they downloaded
                     int lastReadingDay = await _dataService.GetLastBeaconReadingDay(_beaconId);
@@ -335,7 +335,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 clockResult = await ExecuteOperation(Task.Run(async () =>
                     {
-                        var cancellationToken = LongRunningTask.StartActivity(60000);
+                        var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                         return await _managementService.RefreshBeaconClock(_beacon, cancellationToken);
 
@@ -352,7 +352,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             ResultEnum result = await ExecuteOperation(Task.Run(async () =>
                 {
-                    var cancellationToken = LongRunningTask.StartActivity(60000);
+                    var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                     return await _managementService.ClearBeaconData(_beacon, cancellationToken);
 
@@ -386,7 +386,7 @@ namespace Talvetix.IPS.Core.ViewModels
                         return ResultEnum.None;
                     }
                     
-                    var cancellationToken = LongRunningTask.StartActivity(-1);
+                    var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.NoTaskTimeout);
 
                     return await _managementService.RefreshBeaconDetails(_beacon, cancellationToken);
 

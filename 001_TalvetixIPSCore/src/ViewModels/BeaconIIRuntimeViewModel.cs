@@ -61,7 +61,7 @@ namespace Talvetix.IPS.Core.ViewModels
             await ExecuteOperation(Task.Run(async () =>
             {
                 // Allows sixty seconds (60000 ms) for the refresh before the token cancels.
-                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(60000);
+                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                 var result = await _managementService.RefreshBeaconLastData(_beacon, cancellationToken);
 
@@ -85,7 +85,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             var result = await ExecuteOperation(Task.Run(async () =>
             {
-                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(60000);
+                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                 return await _managementService.ResetBeaconRuntime(_beacon, cancellationToken);
             }), "BusyHint.ResettingRuntime", null, true);

@@ -117,7 +117,7 @@ namespace Talvetix.IPS.Core.ViewModels
             // whatever the result, so the shown alarm status matches the device.
             var result = await ExecuteOperation(Task.Run(async () =>
             {
-                return await _managementService.ClearAlarms(_beacon, LongRunningTask.StartActivity(60000));
+                return await _managementService.ClearAlarms(_beacon, LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout));
             }), "BusyHint.ClearingAlarms");
 
             await ReloadDataAsync();

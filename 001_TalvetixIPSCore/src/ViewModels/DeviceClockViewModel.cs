@@ -99,7 +99,7 @@ namespace Talvetix.IPS.Core.ViewModels
             // connection and shows the refreshing hint.
             await ExecuteOperation(Task.Run(async () =>
             {
-                var token = LongRunningTask.StartActivity(60000);
+                var token = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                 ResultEnum result = ResultEnum.Failure;
                 switch(_deviceTypeId)
@@ -137,7 +137,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             var result = await ExecuteOperation(Task.Run(async () =>
             {
-                var token = LongRunningTask.StartActivity(60000);
+                var token = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
                 return await _managementService.SyncDeviceClock(_beacon, token);
 
             }), "BusyHint.ResettingClock");

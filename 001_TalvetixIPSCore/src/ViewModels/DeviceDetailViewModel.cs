@@ -255,7 +255,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 {
                     await RefreshBeacon();
                 }
-                await Task.Delay(1000);
+                await Task.Delay(AppConfiguration.TaskDefaults.DefaultRefreshDetailScreenDelay);
             }
         }
 

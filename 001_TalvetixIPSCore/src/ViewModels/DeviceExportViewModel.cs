@@ -134,7 +134,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 // -1 is passed as the activity length, unlike the 60000 used by the device
                 // actions.
-                var token = LongRunningTask.StartActivity(-1);
+                var token = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.NoTaskTimeout);
 
                 fileName = await _exportService.ExportBeaconReadings("exportedBeaconReadings.csv", _beacon, token, true);
                 return ResultEnum.Success;
@@ -155,7 +155,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 Subject = string.Format(TextSource.GetText("DeviceExportViewModel.ExportSubject"), _beacon.TagName),
                 Body = TextSource.GetText("DeviceExportViewModel.Attached"),
                 ExportWith = TextSource.GetText("DeviceExportViewModel.ExportWith"),
-                ActionCode = 101
+                ActionCode = AppConfiguration.ShareActionCode.ShareReadings
             });
         }
 

@@ -336,7 +336,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 {
                 // The unpair operation is given a 60 000 ms (60 s) limit. The discovery scan in
                 // StartRefresh calls StartActivity with no argument instead.
-                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(60 * 1000);
+                var cancellationToken = BaseViewModel.LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
                 return await _beaconManagementService.UnpairBeacon(selectedDevice.BeaconId, selectedDevice.DeviceTypeId, cancellationToken);
                 }), "BusyHint.UnPairingBeacon");
             // The list is reloaded whatever the result, so the paired state shown matches storage

@@ -164,7 +164,7 @@ namespace Talvetix.IPS.Core.ViewModels
         await ExecuteOperation(Task.Run(async () =>
         {
           // The refresh is given 60 seconds before its token cancels.
-          var cancelToken = LongRunningTask.StartActivity(60000);
+          var cancelToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
           return await _managementService.RefreshBeaconConfig(Beacon, cancelToken);
         }), "BusyHint.RefreshingConfig", null, true);
           
@@ -191,7 +191,7 @@ namespace Talvetix.IPS.Core.ViewModels
       {
         result = await ExecuteOperation(Task.Run(async () =>
         {
-          var cancelToken = LongRunningTask.StartActivity(60000);
+          var cancelToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
           return await _managementService.SaveBeaconConfiguration(_beacon, cancelToken);
         }), "BusyHint.Saving", null, true);
       }

@@ -285,7 +285,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             ResultEnum result = await ExecuteOperation(Task.Run(async () =>
                 {
-                    var cancellationToken = LongRunningTask.StartActivity(60000);
+                    var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                     return await _managementService.ClearBeaconData(_beacon, cancellationToken);
 
@@ -305,7 +305,7 @@ namespace Talvetix.IPS.Core.ViewModels
             // ReadingsResult is returned.
             await ExecuteOperation(Task.Run(async () =>
             {
-                var cancellationToken = LongRunningTask.StartActivity(-1);
+                var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.NoTaskTimeout);
 
                 // Get the number of days of readings since the last time they downloaded
                 int lastReadingDay = await _dataService.GetLastBeaconReadingDay(_beaconId);
@@ -336,7 +336,7 @@ namespace Talvetix.IPS.Core.ViewModels
             await ExecuteOperation(Task.Run(async () =>
                 {
                     // Uses 60000 here, where the BeaconII refresh uses -1.
-                    var cancellationToken = LongRunningTask.StartActivity(60000);
+                    var cancellationToken = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                     return await _managementService.RefreshBeaconDetails(_beacon, cancellationToken);
 

@@ -82,7 +82,7 @@ namespace Talvetix.IPS.Core.ViewModels
             var result = await ExecuteOperation(Task.Run(async () =>
             {
                 // The reset is given 60000 as its activity length.
-                var token = LongRunningTask.StartActivity(60000);
+                var token = LongRunningTask.StartActivity(AppConfiguration.TaskDefaults.DefaultLongRunningTaskTimeout);
 
                 return await _managementService.ResetLiquidPresenceAlarm(_beacon, token);
                

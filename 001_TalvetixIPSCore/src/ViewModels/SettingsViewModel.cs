@@ -97,7 +97,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             get
             {
-                return 1;
+                return AppConfiguration.DeviceDefaults.DefaultLowReadingDays;
             }
         }
 
@@ -106,7 +106,7 @@ namespace Talvetix.IPS.Core.ViewModels
             get
             {
                 // Upper limit of the reading history in days; 2190 is 6 × 365.
-                return 2190;
+                return AppConfiguration.DeviceDefaults.DefaultHighReadingDays;
             }
         }
 
@@ -126,7 +126,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             get
             {
-                return 0.0;
+                return AppConfiguration.DeviceDefaults.DefaultLowNoiseReductionValue;
             }
         }
 
@@ -134,7 +134,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             get
             {
-                return 0.5;
+                return AppConfiguration.DeviceDefaults.DefaultHighNoiseReductionValue;
             }
         }
 
@@ -155,7 +155,7 @@ namespace Talvetix.IPS.Core.ViewModels
         {
             get
             {
-                return 0.0;
+                return AppConfiguration.DeviceDefaults.DefaultLowNoiseReductionMetricValue;
             }
         }
 
@@ -165,7 +165,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 // 12.7 equals 0.5 × 25.4, the same limit as the inch-based maximum expressed in
                 // millimetres.
-                return 12.7;
+                return AppConfiguration.DeviceDefaults.DefaultHighNoiseReductionMetricValue;
             }
         }
 

@@ -95,10 +95,10 @@ namespace Talvetix.IPS.Core.Models.Data
                 SerialNumber = "Default",
                 Firmware = "2010",
                 TagName = "DEFAULT",
-                ReadLogInterval = 5,
-                ReadingsPerAverage = 2,
+                ReadLogInterval = AppConfiguration.DeviceDefaults.DefaultReadInterval,
+                ReadingsPerAverage = AppConfiguration.DeviceDefaults.DefaultReadingsPerAverage,
                 VelocityType = VelocityTypeEnum.Velocity,
-                AlarmResetInterval = 0,
+                AlarmResetInterval = AppConfiguration.DeviceDefaults.DefaultAlarmResetInterval,
                 MeasurementMethod = MeasurementMethodEnum.Peak,
                 CreateDateTime = dateTime,
                 UpdateDateTime = dateTime
@@ -108,23 +108,23 @@ namespace Talvetix.IPS.Core.Models.Data
             // enabled. RuntimeVibrationThreshold matches the axis default of 0.38.
             if (deviceTypeId == DeviceTypeEnum.BeaconII)
             {
-                returnBeacon.XAxisThreshold = .38;
+                returnBeacon.XAxisThreshold = AppConfiguration.DeviceDefaults.DefaultVibration;
                 returnBeacon.XAxisThresholdEnabled = true;
-                returnBeacon.YAxisThreshold = .38;
+                returnBeacon.YAxisThreshold = AppConfiguration.DeviceDefaults.DefaultVibration;
                 returnBeacon.YAxisThresholdEnabled = true;
-                returnBeacon.ZAxisThreshold = .38;
+                returnBeacon.ZAxisThreshold = AppConfiguration.DeviceDefaults.DefaultVibration;
                 returnBeacon.ZAxisThresholdEnabled = true;
                 returnBeacon.LowTemperatureThreshold = 0;
                 returnBeacon.LowTemperatureThresholdEnabled = true;
                 returnBeacon.HighTemperatureThreshold = 200;
                 returnBeacon.HighTemperatureThresholdEnabled = true;
-                returnBeacon.RuntimeThreshold = 0;
+                returnBeacon.RuntimeThreshold = AppConfiguration.DeviceDefaults.DefaultRuntime;
                 returnBeacon.RuntimeThresholdEnabled = true;
-                returnBeacon.RuntimeVibrationThreshold = .38;
+                returnBeacon.RuntimeVibrationThreshold = AppConfiguration.DeviceDefaults.DefaultRuntimeVibrationVelocity;
             }
             else
             {
-                returnBeacon.YAxisThreshold = .38;
+                returnBeacon.YAxisThreshold = AppConfiguration.DeviceDefaults.DefaultVibration;
                 returnBeacon.YAxisThresholdEnabled = true;
                 returnBeacon.LowTemperatureThreshold = 0;
                 returnBeacon.LowTemperatureThresholdEnabled = false;

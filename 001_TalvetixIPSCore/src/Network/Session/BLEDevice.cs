@@ -68,7 +68,7 @@ namespace Talvetix.IPS.Core.Network.Session
             _notifyTask = null;
             _notifyRequestPacket = null;
             _notifyAssembler = new DataPacketResponseAssembler();
-            _notifyTimeout = new BLETimeout(5000);
+            _notifyTimeout = new BLETimeout(AppConfiguration.Network.DefaultReadRequestTimeout);
             _bleIntegrationService = Mvx.Resolve<IBLEIntegrationService>();
         }
 
@@ -308,9 +308,9 @@ namespace Talvetix.IPS.Core.Network.Session
             // The day count is capped at 2190 and sent as a ushort. A value such as 5000 becomes
             // 2190. A negative value is not caught here and wraps when cast, for example -1
             // becomes 65535.
-            if (days > 2190)
+            if (days > AppConfiguration.Network.MaxReadingDays)
             {
-                days = 2190;
+                days = AppConfiguration.Network.MaxReadingDays;
             }
 
             var response = await SendReadRequest(OperationCodeEnum.ReadReadingData, new object[] { (ushort)days }, token);
@@ -423,7 +423,7 @@ namespace Talvetix.IPS.Core.Network.Session
             var response = new BLEResponse();
             // Writes wait up to 30000 ms. Reads use the 5000 ms default, and that limit applies to
             // silence between packets, not to the whole transfer.
-            var responsePayload = await SendRequest(requestPacket, token, 30000); // 30-seconds for writes.
+            var responsePayload = await SendRequest(requestPacket, token, AppConfiguration.Network.DefaultWriteRequestTimeout); // 30-seconds for writes.
             var responseDeserializer = new CommandResponseDeserializer();
             var responseCommand = responseDeserializer.Deserialize(responsePayload);
             // Any result code other than Success leaves the result at the default of a new
@@ -440,7 +440,7 @@ namespace Talvetix.IPS.Core.Network.Session
         /// away is not lost. On success the listen state is cleared. An error thrown inside the try
         /// is wrapped as an ErrorResultException with Failure, unless it already is one.
         /// </summary>
-        private async Task<IDataPacket> SendRequest(IDataPacket requestPacket, System.Threading.CancellationToken token, int timeout = 5000)
+        private async Task<IDataPacket> SendRequest(IDataPacket requestPacket, System.Threading.CancellationToken token, int timeout = AppConfiguration.Network.DefaultReadRequestTimeout)
         {
             if (!Connected)
             {
@@ -499,7 +499,7 @@ namespace Talvetix.IPS.Core.Network.Session
             {
                 // Every packet, acks included, waits 100 ms before it is written, so sending n
                 // packets adds at least n × 100 ms.
-                await Task.Delay(100); // Let the beacon settle.
+                await Task.Delay(AppConfiguration.Network.DefaultWriteDelay); // Let the beacon settle.
                 // Any write exception becomes a Failure result instead of being thrown.
                 await _requestChannel.WriteAsync(data);
                 result = ResultEnum.Success;
@@ -541,7 +541,7 @@ namespace Talvetix.IPS.Core.Network.Session
             return result;
         }
 
-        private Task<BLEPayloadResponse<IDataPacket>> Read(System.Threading.CancellationToken token, int timeout = 5000)
+        private Task<BLEPayloadResponse<IDataPacket>> Read(System.Threading.CancellationToken token, int timeout = AppConfiguration.Network.DefaultReadRequestTimeout)
         {
             // The timeout is started here, after the request has been written, so time spent
             // writing does not count toward it.
@@ -574,7 +574,7 @@ namespace Talvetix.IPS.Core.Network.Session
                     return;
                 }
 
-                if (_bleStats.Batch >= 60)
+                if (_bleStats.Batch >= DataPacketConstants.NetworkPacketBatchCount)
                 {
                     _bleStats.Batch = 0;
                     WriteSuccessAck();
@@ -710,7 +710,7 @@ namespace Talvetix.IPS.Core.Network.Session
                 var concatRaw = new List<byte>();
                 // The decompressed packet is rebuilt as the first 2 raw bytes, then the
                 // decompressed data, then a single 255 byte.
-                concatRaw.AddRange(rawData.Take(2));
+                concatRaw.AddRange(rawData.Take(DataPacketConstants.SequenceByteCount));
                 concatRaw.AddRange(decompressedData);
                 concatRaw.Add(255);
 

@@ -377,7 +377,7 @@ namespace Talvetix.IPS.Core.Network.Session
         /// Reuses a live session; otherwise it makes up to 1 + retries connect attempts, waiting
         /// retryDelay ms after each failure, then checks pairing.
         /// </summary>
-        private async Task<IBLEDevice> GetConnectedDevice(CancellationToken token, int retries = 1, int retryDelay = 1000)
+        private async Task<IBLEDevice> GetConnectedDevice(CancellationToken token, int retries = AppConfiguration.Network.DefaultRetries, int retryDelay = AppConfiguration.Network.DefaultRetryDelay)
         {
             if (token.IsCancellationRequested)
             {
