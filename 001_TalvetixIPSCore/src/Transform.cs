@@ -45,8 +45,7 @@ namespace Talvetix.IPS.Core
 		public static ushort FromUnitToRaw(VelocityTypeEnum type, double value, int precision=2) {
 			switch(type){
 			case VelocityTypeEnum.Velocity:
-                var toReturn = DataValueConverter.ToFractionalPart(value);
-                return toReturn;
+                return DataValueConverter.ToFractionalPart(value);
 			case VelocityTypeEnum.Acceleration:
 				return Convert.ToUInt16(Math.Round(value));
             default:
@@ -75,7 +74,7 @@ namespace Talvetix.IPS.Core
 		/// </summary>
 		/// <param name="value">Value.</param>
 		public static bool FromLowEnabledToBool(ushort value) {
-			return ((value == ENABLE_LOW) || (value == ENABLE_ALL)) ? true : false;
+			return (value == ENABLE_LOW) || (value == ENABLE_ALL);
 		}
 
 		/// <summary>
@@ -83,7 +82,7 @@ namespace Talvetix.IPS.Core
 		/// </summary>
 		/// <param name="value">Value.</param>
 		public static bool FromHighEnabledToBool(ushort value) {
-			return ((value == ENABLE_HIGH) || (value == ENABLE_ALL)) ? true : false;
+			return (value == ENABLE_HIGH) || (value == ENABLE_ALL);
 		}
 
 		/// <summary>

@@ -200,11 +200,10 @@ namespace Talvetix.IPS.Core.Extensions
         /// Conversion based on beacon 2 specs
         public static double ToBatteryVoltage(this byte source, bool fullRange = false)
         {
-            var d = (double)source;
             var max = fullRange ? AppConfiguration.Transformations.BatteryIntervalFull : AppConfiguration.Transformations.BatteryInterval;
             // Linear map onto 2.2 V and up. With the default scale, byte 59 gives 2.2 + 1.8 = 4.0
             // V. With the full scale, 128 gives 2.2 + 0.9 = 3.1 V.
-            return ((AppConfiguration.Transformations.BatteryHigh - AppConfiguration.Transformations.BatteryLow) / max) * d + AppConfiguration.Transformations.BatteryLow;
+            return ((AppConfiguration.Transformations.BatteryHigh - AppConfiguration.Transformations.BatteryLow) / max) * source + AppConfiguration.Transformations.BatteryLow;
         }
 
         /// Domain battery logic

@@ -1,5 +1,3 @@
-using System.IO;
-
 namespace Talvetix.IPS.Core.Network
 {
     public class ClockDataWriteRequestSerializer : DataPacketSerializer<ClockDataPayload>
@@ -9,11 +7,9 @@ namespace Talvetix.IPS.Core.Network
         /// </summary>
         protected override void SerializeHeader(DataPacketWriter writer, ClockDataPayload message)
         {
-            ((BinaryWriter) writer).Write((byte) 8);
-            // Goes through DataPacketWriter, unlike the byte writes, which are cast to
-            // BinaryWriter.
+            writer.Write((byte) 8);
             writer.Write((ushort) OperationCodeEnum.WriteClockData);
-            ((BinaryWriter) writer).Write(message.InstanceID);
+            writer.Write(message.InstanceID);
         }
 
         protected override void SerializeData(DataPacketWriter writer, ClockDataPayload message)

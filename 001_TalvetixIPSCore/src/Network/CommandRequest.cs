@@ -85,7 +85,7 @@ namespace Talvetix.IPS.Core.Network
         protected override void SerializeHeader(DataPacketWriter writer, CommandRequest message)
         {
             // This placeholder byte is replaced by the computed size byte.
-            writer.Write((byte)DataPacketConstants.RequestPacketSize);
+            writer.Write(DataPacketConstants.RequestPacketSize);
             writer.Write((ushort)message.OperationCode);
             writer.Write(message.InstanceID); // FL-43
         }

@@ -14,9 +14,9 @@ namespace Talvetix.IPS.Core.Network
         {
             // The declared length is fixed at 19 regardless of device type or firmware.
             byte messageLength = 19;
-            ((BinaryWriter)writer).Write(messageLength);
+            writer.Write(messageLength);
             writer.Write((ushort)OperationCodeEnum.WriteConfigData);
-            ((BinaryWriter)writer).Write(message.InstanceID);
+            writer.Write(message.InstanceID);
         }
 
         /// <summary>

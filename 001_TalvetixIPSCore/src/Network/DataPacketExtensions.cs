@@ -144,17 +144,8 @@ namespace Talvetix.IPS.Core.Network
 
         public static bool IsReadOperation(this OperationCodeEnum current)
         {
-            var result = false;
             var functionCode = current.ToFunctionCode();
-            if (functionCode == FunctionCodeEnum.Read || functionCode == FunctionCodeEnum.ReadEx)
-            {
-                result = true;
-            }
-            else
-            {
-                result = false;
-            }
-            return result;
+            return functionCode == FunctionCodeEnum.Read || functionCode == FunctionCodeEnum.ReadEx;
         }
 
         public static bool IsModifyOperation(this OperationCodeEnum current)

@@ -45,7 +45,7 @@ namespace Talvetix.IPS.Core.Network
                 reading.ZAxisVibrationData = reader.ReadByte();
                 reading.TemperatureData = reader.ReadInt16();
                 reading.RuntimeValue = reader.ReadUInt32();
-                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(reading);
+                message.Readings.Add(reading);
             }
         }
 
@@ -64,7 +64,7 @@ namespace Talvetix.IPS.Core.Network
                 reading.PressureData = reader.ReadUInt16();
                 reading.PresenceOfLiquidData = reader.ReadUInt16();
                 reading.TemperatureData = reader.ReadInt16();
-                ((ICollection<ReadingDataPayload.ReadingData>)message.Readings).Add(reading);
+                message.Readings.Add(reading);
             }
         }
     }

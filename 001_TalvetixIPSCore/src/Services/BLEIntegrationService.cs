@@ -118,7 +118,7 @@ namespace Talvetix.IPS.Core.Services
             // show whether the write actually took effect.
             changedBeacon.HighTemperatureThreshold = RandomGenerator.Range(1, 200);
             // Roughly even chance of enabling or disabling the threshold on each run.
-            changedBeacon.HighTemperatureThresholdEnabled = RandomGenerator.Range(1, 100) > 50 ? true : false;
+            changedBeacon.HighTemperatureThresholdEnabled = RandomGenerator.Range(1, 100) > 50;
             changedBeacon.ReadingsPerAverage = RandomGenerator.Range(1, 8);
 
             // 4. Need to first get the beacon, pass it into the SetConfigurationCommand ...

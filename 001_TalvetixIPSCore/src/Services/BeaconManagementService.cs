@@ -267,7 +267,6 @@ namespace Talvetix.IPS.Core.Services
 
         public async Task<ResultEnum> SaveBeaconConfigurationInternal<T>(T beacon, CancellationToken token) where T : BaseDevice
         {
-            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<ConfigDataPayload> response = new BLEPayloadResponse<ConfigDataPayload>();
 
             // Units are converted before the write, and this converted device, not the caller's,
@@ -293,7 +292,6 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(beacon);
 
-            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -310,7 +308,6 @@ namespace Talvetix.IPS.Core.Services
         {
             device = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(device);
 
-            string radioId = device.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(device, token, async (session) =>
@@ -326,12 +323,10 @@ namespace Talvetix.IPS.Core.Services
                     case DeviceTypeEnum.BeaconII:
                         BeaconII b = device as BeaconII;
                         b.BeaconSnapshot.AlarmStatus = AlarmStatusEnum.NoError;
-                        device = b;
                         break;
                     case DeviceTypeEnum.Seal:
                         SealBeacon s = device as SealBeacon;
                         s.BeaconSnapshot.AlarmStatus = AlarmStatusEnum.NoError;
-                        device = s;
                         break;
                 }
             }
@@ -345,7 +340,6 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<BeaconII>(beacon);
 
-            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -368,7 +362,6 @@ namespace Talvetix.IPS.Core.Services
         {
             device = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded(device);
 
-            string radioId = device.Tam.RadioId;
             BLEPayloadResponse<ClockDataPayload> response = new BLEPayloadResponse<ClockDataPayload>();
 
             await ExecuteSession(device, token, async (session) =>
@@ -400,7 +393,6 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<SealBeacon>(beacon);
 
-            string radioId = beacon.Tam.RadioId;
             BLEResponse response = new BLEResponse();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -510,7 +502,6 @@ namespace Talvetix.IPS.Core.Services
         {
             beacon = UnitsOfMeasureHelper.ConvertToBaseUnitIfNeeded<T>(beacon);
 
-            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<ReadingDataPayload> response = new BLEPayloadResponse<ReadingDataPayload>();
             ReadingsResult readingsResult = new ReadingsResult();
 
@@ -710,7 +701,6 @@ namespace Talvetix.IPS.Core.Services
             B beacon, 
             CancellationToken token) where B : BaseDevice
         {
-            string radioId = beacon.Tam.RadioId;
             BLEPayloadResponse<B> response = new BLEPayloadResponse<B>();
 
             await ExecuteSession(beacon, token, async (session) =>
@@ -804,8 +794,7 @@ namespace Talvetix.IPS.Core.Services
             {
                 //reuse the snapshot already read for the serial number when there is one
                 snapshotDataResponse = snapshotDataResponse ?? await session.ReadSnapshot(token);
-                var response = snapshotDataResponse;
-                success = AddRefreshResponse<B, SnapshotDataPayload>(responses, response, beacon);
+                success = AddRefreshResponse<B, SnapshotDataPayload>(responses, snapshotDataResponse, beacon);
             }
 
             if (success && refreshType.Is(RefreshTypeEnum.LastData))

@@ -1,10 +1,7 @@
 using System;
 using MvvmCross.Platform;
-using System;
 using Talvetix.IPS.Core.Contracts.Services;
 using Talvetix.IPS.Core.Services;
-using System;
-using System;
 
 namespace Talvetix.IPS.Core.Services
 {
@@ -654,7 +651,7 @@ namespace Talvetix.IPS.Core.Services
         /// </summary>
         public double RemoveNoise(double vibration)
         {
-            double noiseReductionValue = (int)_settingsService.UnitsOfMeasure == (int)UnitsOfMeasureEnum.US ? _settingsService.NoiseReductionValue : _settingsService.NoiseReductionMetricValue;
+            double noiseReductionValue = _settingsService.UnitsOfMeasure == UnitsOfMeasureEnum.US ? _settingsService.NoiseReductionValue : _settingsService.NoiseReductionMetricValue;
 
             if (vibration <= noiseReductionValue)
                 return 0;

@@ -218,9 +218,7 @@ namespace Talvetix.IPS.Core.Services
 
             protected async override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                HttpResponseMessage response = await base.SendAsync(request, cancellationToken);
-
-                return response;
+                return await base.SendAsync(request, cancellationToken);
             }
         }
 

@@ -30,7 +30,7 @@ namespace Talvetix.IPS.Core.Services
             var targetBeacon = source.Map<BeaconII, BeaconII>();
 
             // Convert thresholds
-            targetBeacon = ConvertThresholds(source as BeaconII, targetBeacon as BeaconII);
+            targetBeacon = ConvertThresholds(source, targetBeacon);
 
             // Marks the copy as holding US values so it is not converted a second time.
             targetBeacon.UnitOfMeasure = UnitsOfMeasureEnum.US;
@@ -46,7 +46,7 @@ namespace Talvetix.IPS.Core.Services
             var targetBeacon = source.Map<SealBeacon, SealBeacon>();
 
             // Convert thresholds
-            targetBeacon = ConvertThresholds(source as SealBeacon, targetBeacon as SealBeacon);
+            targetBeacon = ConvertThresholds(source, targetBeacon);
 
             targetBeacon.UnitOfMeasure = UnitsOfMeasureEnum.US;
 

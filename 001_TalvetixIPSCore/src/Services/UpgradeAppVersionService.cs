@@ -81,7 +81,7 @@ namespace Talvetix.IPS.Core.Services
             {
                 // Key format is class.property.id, for example
                 // BeaconAppConfiguration.MinimumVibrationValue.42 for beacon 42.
-                string key = string.Format($"{ nameof(BeaconAppConfiguration) }.{ nameof(BeaconAppConfiguration.MinimumVibrationValue) }.{beacon.BeaconId}");
+                string key = $"{ nameof(BeaconAppConfiguration) }.{ nameof(BeaconAppConfiguration.MinimumVibrationValue) }.{beacon.BeaconId}";
                 double currentValue = _settingsRepository.GetValueOrDefault<double>(key, valueDoesNotExist);
 
                 // Beacons with no stored value are skipped, so running this migration twice does

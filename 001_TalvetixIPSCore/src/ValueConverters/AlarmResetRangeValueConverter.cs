@@ -20,7 +20,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 			var high = _conversionService.DefaultHighAlarmResetInterval;
 			var low = _conversionService.DefaultLowAlarmResetInterval;
 
-			return this.ConvertTo((double)low, (double)high, value);
+			return this.ConvertTo(low, high, value);
 		}
 
 		protected override int ConvertBack(int value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -29,7 +29,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 			var low = _conversionService.DefaultLowAlarmResetInterval;
 
 			// Must use the same low and high as Convert; change both methods together.
-			return this.ConvertBack((double)low, (double)high, value);
+			return this.ConvertBack(low, high, value);
 		}
 
 		private IConversionManager _conversionService;

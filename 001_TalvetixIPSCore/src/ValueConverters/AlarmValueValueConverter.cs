@@ -19,12 +19,11 @@ namespace Talvetix.IPS.Core.ValueConverters
 
 		protected override string Convert(AlarmTypeEnum value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			var alarmConfigType = value;
 			var valueToDisplay = parameter;
 			// Alarm types without a case return an empty string.
 			var displayValue = string.Empty;
 
-			switch (alarmConfigType)
+			switch (value)
 			{
 				case AlarmTypeEnum.PresenceDetected:
 					// Presence readings print as unlocalized True or False; a null parameter gives

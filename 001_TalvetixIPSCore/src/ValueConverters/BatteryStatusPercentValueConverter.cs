@@ -32,18 +32,14 @@ namespace Talvetix.IPS.Core.ValueConverters
 		{
 			var textProvider = Mvx.Resolve<IMvxTextProvider>();
 
-			var localizedText = textProvider.GetText(string.Empty, string.Empty, "Common.Change");
-
-			return localizedText;
+			return textProvider.GetText(string.Empty, string.Empty, "Common.Change");
 		}
 
 		string GetNABatteryText()
 		{
 			var textProvider = Mvx.Resolve<IMvxTextProvider>();
 
-			var localizedText = textProvider.GetText(string.Empty, string.Empty, "Common.NA");
-
-			return localizedText;
+			return textProvider.GetText(string.Empty, string.Empty, "Common.NA");
 		}
 
 

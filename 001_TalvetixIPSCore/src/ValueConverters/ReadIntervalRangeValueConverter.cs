@@ -21,7 +21,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 			var high = _conversionService.DefaultHighReadInterval;
 			var low = _conversionService.DefaultLowReadInterval;
 
-			return this.ConvertTo((double)low, (double)high, value);
+			return this.ConvertTo(low, high, value);
 		}
 
 		protected override int ConvertBack(int value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -30,7 +30,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 			var low = _conversionService.DefaultLowReadInterval;
 
 			// Must use the same low and high as Convert; change both methods together.
-			return this.ConvertBack((double)low, (double)high, value);
+			return this.ConvertBack(low, high, value);
 		}
 
 		private IConversionManager _conversionService;

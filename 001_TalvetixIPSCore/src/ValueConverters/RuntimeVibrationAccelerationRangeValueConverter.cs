@@ -34,7 +34,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 
 			// The int position is widened to double and mapped back with the same bounds as
 			// Convert.
-			return this.ConvertBack(low, high, (double)value);
+			return this.ConvertBack(low, high, value);
 		}
 
 		private IConversionManager _conversionService;

@@ -35,9 +35,8 @@ namespace Talvetix.IPS.Core.ValueConverters
         {
             double highRange = _conversionService.DefaultHighRuntimeVibrationVelocity;
             double lowRange = _conversionService.DefaultLowRuntimeVibrationVelocity;
-            double newValue = value;
 
-            return this.ConvertBack(lowRange, highRange, newValue);
+            return this.ConvertBack(lowRange, highRange, value);
         }
     }
 }

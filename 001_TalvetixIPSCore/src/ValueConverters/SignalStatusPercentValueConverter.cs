@@ -33,9 +33,7 @@ namespace Talvetix.IPS.Core.ValueConverters
 			// Resolved on every call, not cached in a field.
 			var textProvider = Mvx.Resolve<IMvxTextProvider>();
 
-			var localizedText = textProvider.GetText(string.Empty, string.Empty, "Common.OutOfRange");
-
-			return localizedText;
+			return textProvider.GetText(string.Empty, string.Empty, "Common.OutOfRange");
 		}
 
 

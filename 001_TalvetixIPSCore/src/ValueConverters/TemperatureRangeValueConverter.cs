@@ -35,9 +35,8 @@ namespace Talvetix.IPS.Core.ValueConverters
         {
             double highRange = _conversionService.DefaultHighTemperature;
             double lowRange = _conversionService.DefaultLowTemperature;
-            double newValue = value;
 
-            return this.ConvertBack(lowRange, highRange, newValue);
+            return this.ConvertBack(lowRange, highRange, value);
         }
     }
 }

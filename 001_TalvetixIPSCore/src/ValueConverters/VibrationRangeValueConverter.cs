@@ -34,9 +34,8 @@ namespace Talvetix.IPS.Core.ValueConverters
         {
             double highRange = _conversionService.DefaultHighVibration;
             double lowRange = _conversionService.DefaultLowVibration;
-            double newValue = value;
 
-            return this.ConvertBack(lowRange, highRange, newValue);
+            return this.ConvertBack(lowRange, highRange, value);
         }
     }
 }

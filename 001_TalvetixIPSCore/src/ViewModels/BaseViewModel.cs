@@ -221,8 +221,7 @@ namespace Talvetix.IPS.Core.ViewModels
             var statLine = "";
             foreach (var counter in counters)
             {
-                var stat = counter.ToString();
-                statLine = statLine + stat + Environment.NewLine;
+                statLine = statLine + counter.ToString() + Environment.NewLine;
             }
             var config = new DialogConfiguration
             {
@@ -250,7 +249,7 @@ namespace Talvetix.IPS.Core.ViewModels
  
             _resultHandlers[typeof(System.Net.Http.HttpRequestException)] = ex => { return ResultEnum.Failure; };
             // Carries a result chosen by the thrower through the exception.
-            _resultHandlers[typeof(ErrorResultException)] = ex => { return ((ErrorResultException)ex).Result; ; };
+            _resultHandlers[typeof(ErrorResultException)] = ex => { return ((ErrorResultException)ex).Result; };
             _resultHandlers[typeof(AggregateException)] = OnAggregateException;
         }
 
@@ -316,24 +315,18 @@ namespace Talvetix.IPS.Core.ViewModels
 
         private void SendStartMessage(ResultEnum result, string message)
         {
-            var hudEvent = HUDEvents.Start;
-
-
-            var box = message ?? "Common.Loading";
-
             Messenger.Publish(new HUDMessage(this, result, new HUDMessageArgs()
             {
-                Events = hudEvent,
-                Message = box
+                Events = HUDEvents.Start,
+                Message = message ?? "Common.Loading"
             }));
         }
 
         private void SendFinishedMessage(ResultEnum result)
         {
-            var hudEvent = HUDEvents.End;
             Messenger.Publish(new HUDMessage(this, result, new HUDMessageArgs()
             {
-                Events = hudEvent
+                Events = HUDEvents.End
             }));
 
         }

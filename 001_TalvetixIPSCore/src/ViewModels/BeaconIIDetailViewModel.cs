@@ -129,7 +129,7 @@ namespace Talvetix.IPS.Core.ViewModels
         }
 
         /// <summary>
-        /// The device type id is cast to DeviceTypeEnum so the shared clock, alarm, login and
+        /// The device type id is passed so the shared clock, alarm, login and
         /// export screens can tell which device family they are serving.
         /// </summary>
         public MvxCommand ShowClockTileCommand
@@ -138,7 +138,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<DeviceClockViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<DeviceClockViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -149,7 +149,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<DeviceClearAlarmsViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<DeviceClearAlarmsViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -160,7 +160,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<DeviceAlarmViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<DeviceAlarmViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -171,7 +171,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<LoginViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<LoginViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -182,7 +182,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<DeviceExportViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<DeviceExportViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }

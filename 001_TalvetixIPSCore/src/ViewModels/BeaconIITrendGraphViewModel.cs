@@ -156,7 +156,7 @@ namespace Talvetix.IPS.Core.ViewModels
 
 		protected override async Task LoadDataSet()
 		{
-			List<BeaconIIReadingVO> results = null;
+			List<BeaconIIReadingVO> results;
 
 			if (Timeframe == TimeframeEnum.Custom)
 			{

@@ -199,7 +199,7 @@ namespace Talvetix.IPS.Core.ViewModels
                 Subject = string.Format(TextSource.GetText("DeviceAlarmViewModel.ExportSubject"), _beacon.TagName),
                 Body = TextSource.GetText("DeviceExportViewModel.Attached"),
                 ExportWith = TextSource.GetText("DeviceExportViewModel.ExportWith"),
-                ActionCode = (int)AppConfiguration.ShareActionCode.ShareReadings
+                ActionCode = AppConfiguration.ShareActionCode.ShareReadings
             });
         }
 

@@ -43,7 +43,7 @@ namespace Talvetix.IPS.Core.ViewModels
         /// Text is inverted from CanSync: a sync is offered only when the clock is out of
         /// tolerance.
         /// </summary>
-        public new string ClockSyncStatus
+        public string ClockSyncStatus
         {
             get
             {

@@ -157,7 +157,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                 {
-                    ShowViewModel<DeviceClockViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                    ShowViewModel<DeviceClockViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                 });
             }
         }
@@ -168,7 +168,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                 {
-                    ShowViewModel<DeviceAlarmViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                    ShowViewModel<DeviceAlarmViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                 });
             }
         }
@@ -190,7 +190,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<LoginViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<LoginViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -201,7 +201,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                     {
-                        ShowViewModel<DeviceExportViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                        ShowViewModel<DeviceExportViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                     });
             }
         }
@@ -212,7 +212,7 @@ namespace Talvetix.IPS.Core.ViewModels
             {
                 return new MvxCommand(() =>
                 {
-                    ShowViewModel<DeviceClearAlarmsViewModel>(new { beaconId = _beaconId, deviceTypeId = (DeviceTypeEnum)_beacon.DeviceType.DeviceTypeId });
+                    ShowViewModel<DeviceClearAlarmsViewModel>(new { beaconId = _beaconId, deviceTypeId = _beacon.DeviceType.DeviceTypeId });
                 });
             }
         }

@@ -28,10 +28,7 @@ namespace Talvetix.IPS.Core.ViewModels
             _postActionMessage = "SealBeaconPresenceViewModel.LiquidActionMessage";
         }
 
-        /// <summary>
-        /// Hides a base member of the same name; bindings typed as this class read this text.
-        /// </summary>
-        public new string LiquidAlarmStatus
+        public string LiquidAlarmStatus
         {
             get
             {

@@ -177,7 +177,7 @@ namespace Talvetix.IPS.Core.ViewModels
 
         protected override async Task LoadDataSet()
         {
-            List<SealBeaconReadingVO> results = null;
+            List<SealBeaconReadingVO> results;
 
             //Only want to send in these values if the user is using a Custom Timeframe
             if (Timeframe == TimeframeEnum.Custom)

@@ -318,7 +318,6 @@ namespace Talvetix.IPS.Core.Network.Session
             // was sent over the air.
             int bytesDownloaded = response.Payload.GetRawBytes().Count();
 
-            var primaryData = response.Payload.GetDataBytes(true).ToArray();
             var packet = DecompressPacket(response.Payload);
 
             var responseDeserializer = new ReadingDataReadResponseDeserializer();

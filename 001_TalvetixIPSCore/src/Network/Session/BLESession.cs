@@ -231,10 +231,9 @@ namespace Talvetix.IPS.Core.Network.Session
 
         public async Task<BLEResponse> ResetBeaconRuntime(CancellationToken token)
         {
-            var response = new BLEResponse();
             var payload = new RuntimeResetPayload() { RuntimeReset = 1 };
             var session = await GetConnectedDevice(token);
-            response = await session.WriteRuntimeReset(payload, token);
+            var response = await session.WriteRuntimeReset(payload, token);
             response.SignalStatus = _lastSignalStatus;
 
             return response;
