@@ -78,7 +78,7 @@ namespace Talvetix.IPS.Core.Data
             public static string PressureMinMax => string.Format(GetMinMax, Pressure);
         }
 
-        #region BeanonAlarms Queries
+        #region BeaconAlarms Queries
         public static class BeaconAlarms
         {
             /// <summary>
@@ -330,7 +330,7 @@ namespace Talvetix.IPS.Core.Data
         }
         #endregion
 
-        #region Tam Relted
+        #region Tam Related
         public static class Tams
         {
             /// <summary>

@@ -49,8 +49,7 @@ namespace Talvetix.IPS.Core.Extensions
         /// </summary>
         public static DateTime FromUnixTime(this long unixTime)
         {
-            var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            return epoch.AddSeconds(unixTime);
+            return AppConfiguration.EPOCH_UTC.AddSeconds(unixTime);
         }
 
         public static List<Models.Domain.Tam> ToDomain(this IEnumerable<Models.Data.Tam> tams)
