@@ -34,7 +34,7 @@ namespace Talvetix.IPS.Droid
 						// multi-byte characters in the file would be split.
 						assetText.Add((char)buffer[i]);
 					}
-				};
+				}
 			}
 
 			var environment = JsonConvert.DeserializeObject<AppEnvironment>(new string(assetText.ToArray()));

@@ -111,7 +111,7 @@ namespace Talvetix.IPS.Droid
 
 		private void PrepareDatabase()
 		{
-            var factory = Mvx.Resolve<IDatabaseConnectionFactory>() as global::Talvetix.IPS.Droid.Contracts.Factories.IAndroidDatabaseFactory;
+            var factory = Mvx.Resolve<IDatabaseConnectionFactory>() as IAndroidDatabaseFactory;
             if (factory != null)
             {
                 factory.PrepareDatabase(ApplicationContext.Assets);

@@ -26,8 +26,8 @@ namespace Talvetix.IPS.Droid
 		{
 			//Image resources must be freed before reinflating the layout
 			FreeResources(root);
-			var inflator = root.Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
-			RenderTile(inflator.Inflate(layout, root), tileVO);
+			var inflater = root.Context.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
+			RenderTile(inflater.Inflate(layout, root), tileVO);
 		}
 
 		private void FreeResources(ViewGroup root)
@@ -96,49 +96,49 @@ namespace Talvetix.IPS.Droid
 			            switch (icon)
 			{
                 case TileIconEnum.Inc: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileinc, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileinc, 2);
                     break;
                 case TileIconEnum.VibRms: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilevibrms, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilevibrms, 2);
                     break;
                 case TileIconEnum.Amps: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileamps, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileamps, 2);
                     break;
                 case TileIconEnum.Duty: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileduty, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileduty, 2);
                     break;
                 case TileIconEnum.Flow: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileflow, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileflow, 2);
                     break;
                 case TileIconEnum.Flush: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileimpellr, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileimpellr, 2);
                     break;
                 case TileIconEnum.Lit: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilelit, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilelit, 2);
                     break;
                 case TileIconEnum.Amb: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileamb, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileamb, 2);
                     break;
                 case TileIconEnum.Rbd: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilerbd, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilerbd, 2);
                     break;
                 case TileIconEnum.Pressure: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilepressure, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilepressure, 2);
                     break;
                 case TileIconEnum.Temp: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTiletemp, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTiletemp, 2);
                     break;
                 case TileIconEnum.Pump: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilepump, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilepump, 2);
                     break;
                 case TileIconEnum.Hydraulic: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTilehydrlc, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTilehydrlc, 2);
                     break;
                 case TileIconEnum.Talvetix: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTiletalvetix, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTiletalvetix, 2);
                     break;
                 case TileIconEnum.Unknown: 
-                    imageView.SetBitMapInImage(root.Context, Resource.Drawable.icoTileunknwn, 2);
+                    imageView.SetBitmapInImage(root.Context, Resource.Drawable.icoTileunknwn, 2);
                         break;
 			}
 		}

@@ -20,7 +20,6 @@ namespace Talvetix.IPS.Droid.Bindings
         public EditActionBinding(EditText editText)
             : base(editText)
         {
-            this._command = null;
             this.MyEditText.EditorAction += new EventHandler<TextView.EditorActionEventArgs>(this.HandleEditorAction);
         }
 

@@ -13,9 +13,8 @@ namespace Talvetix.IPS.Droid.Bindings
 		private View MyView => (View)this.Target;
 
 		public SetFocusBinding(View view)
-			: base((object)view)
+			: base(view)
 		{
-			this._tag = (string)null;
 			this.MyView.Click += new EventHandler(HandleOnClick);
 		}
 
@@ -60,11 +59,11 @@ namespace Talvetix.IPS.Droid.Bindings
 			InputMethodManager systemService = (InputMethodManager)this.AndroidGlobals.ApplicationContext.GetSystemService("input_method");
 			if (show)
 			{
-				systemService.ShowSoftInput((View)editText, ShowFlags.Forced);
+				systemService.ShowSoftInput(editText, ShowFlags.Forced);
 			}
 			else
 			{
-				systemService.HideSoftInputFromWindow(((View)editText).WindowToken, HideSoftInputFlags.None);
+				systemService.HideSoftInputFromWindow(editText.WindowToken, HideSoftInputFlags.None);
 			}
 		}
 	}

@@ -14,7 +14,7 @@ namespace Talvetix.IPS.Droid.Extensions
         /// <param name="context">Context.</param>
         /// <param name="resourceId">Resource identifier.</param>
         /// <param name="sampleSize">Sample size.</param>
-        public static void SetBitMapInImage(this ImageView view, Context context, int resourceId, int sampleSize = 2)
+        public static void SetBitmapInImage(this ImageView view, Context context, int resourceId, int sampleSize = 2)
         {
             var bitmap = BitmapFactory.DecodeResource(context.Resources, resourceId, new BitmapFactory.Options
                 {

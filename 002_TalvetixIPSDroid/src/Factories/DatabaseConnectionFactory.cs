@@ -39,8 +39,8 @@ namespace Talvetix.IPS.Droid.Factories
 
         public SQLiteAsyncConnection GetAsyncConnection()
         {
-            var databaseName = GetDatabasePath();
-            var platForm = new SQLite.Net.Platform.XamarinAndroid.SQLitePlatformAndroidN();
+            var databasePath = GetDatabasePath();
+            var platform = new SQLite.Net.Platform.XamarinAndroid.SQLitePlatformAndroidN();
 
             return new SQLiteAsyncConnection(() =>
             {
@@ -49,8 +49,8 @@ namespace Talvetix.IPS.Droid.Factories
                 if (_conn == null)
                 {
                     _conn = new SQLiteConnectionWithLock(
-                        platForm,
-                        new SQLiteConnectionString(databaseName, true));
+                        platform,
+                        new SQLiteConnectionString(databasePath, true));
                 }
                 return _conn;
             });
@@ -58,7 +58,7 @@ namespace Talvetix.IPS.Droid.Factories
 
         public void DeleteDatabase()
         {
-            var databaseName = GetDatabasePath();
+            var databasePath = GetDatabasePath();
 
             try
             {
@@ -70,9 +70,9 @@ namespace Talvetix.IPS.Droid.Factories
             catch (Exception e) {}
 
             //Delete file from device
-            if (File.Exists(databaseName))
+            if (File.Exists(databasePath))
 			{
-				File.Delete(databaseName);
+				File.Delete(databasePath);
 			}
 
 			// Clearing the field makes the next async access open a fresh connection. Call

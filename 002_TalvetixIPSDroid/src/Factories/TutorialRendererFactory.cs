@@ -11,8 +11,6 @@ namespace Talvetix.IPS.Droid.Factories
     {
         public static TutorialRenderer GetRenderer(TutorialVO tutorialVO)
         {
-            var contentType = tutorialVO.ContentType;
-
             return new TutorialRenderer();
         }
     }

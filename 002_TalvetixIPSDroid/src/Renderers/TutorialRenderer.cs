@@ -43,9 +43,9 @@ namespace Talvetix.IPS.Droid.Renderers
         public virtual void Render(View view, TutorialVO tutorialVO, int layout)
         {
             _context = view.Context;
-            var layoutinflater = (LayoutInflater)view.Context.GetSystemService(Context.LayoutInflaterService);
+            var layoutInflater = (LayoutInflater)view.Context.GetSystemService(Context.LayoutInflaterService);
 
-            RenderPage(layoutinflater.Inflate(layout, (ViewGroup)view), tutorialVO);
+            RenderPage(layoutInflater.Inflate(layout, (ViewGroup)view), tutorialVO);
         }
 
         private void RenderPage(View root, TutorialVO tutorialVO)
@@ -157,37 +157,37 @@ namespace Talvetix.IPS.Droid.Renderers
             switch (image)
             {
                 case TutorialImageEnum.Upgrade:
-                    view.SetBitMapInImage(_context, Resource.Drawable.imgUpgrade, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.imgUpgrade, 1);
                     break;
                 case TutorialImageEnum.BankStorage:
-                    view.SetBitMapInImage(_context, Resource.Drawable.bankstorage, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.bankstorage, 1);
                     break;
                 case TutorialImageEnum.ContinueTutorial:
-                    view.SetBitMapInImage(_context, Resource.Drawable.greenArrowUp, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.greenArrowUp, 1);
                     break;
                 case TutorialImageEnum.MagicEgg:
-                    view.SetBitMapInImage(_context, Resource.Drawable.imgEgg, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.imgEgg, 1);
                     break;
                 case TutorialImageEnum.NewQuest:
-                    view.SetBitMapInImage(_context, Resource.Drawable.iconNewQuest, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.iconNewQuest, 1);
                     break;
                 case TutorialImageEnum.Quest:
-                    view.SetBitMapInImage(_context, Resource.Drawable.imgQuest, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.imgQuest, 1);
                     break;
                 case TutorialImageEnum.ReturnIndicator:
-                    view.SetBitMapInImage(_context, Resource.Drawable.redArrowRight, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.redArrowRight, 1);
                     break;
                 case TutorialImageEnum.Store:
-                    view.SetBitMapInImage(_context, Resource.Drawable.imgStore, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.imgStore, 1);
                     break;
                 case TutorialImageEnum.Skill:
-                    view.SetBitMapInImage(_context, Resource.Drawable.skillpoint, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.skillpoint, 1);
                     break;
                 case TutorialImageEnum.Success:
-                    view.SetBitMapInImage(_context, Resource.Drawable.checkBtn, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.checkBtn, 1);
                     break;
                 case TutorialImageEnum.Quests:
-                    view.SetBitMapInImage(_context, Resource.Drawable.checkBtn, 1);
+                    view.SetBitmapInImage(_context, Resource.Drawable.checkBtn, 1);
                     break;
 
                 default:
@@ -199,19 +199,19 @@ namespace Talvetix.IPS.Droid.Renderers
         /// The initial zeros are always overwritten. Content and Instructions share white on blue
         /// text, and every other type gets the inverted scheme.
         /// </summary>
-        private void SetStyles(View root, TutorialContentType image)
+        private void SetStyles(View root, TutorialContentType contentType)
         {
             int background = 0;
             int navigationBackground = 0;
             int textColor = 0;
 
-            if (image == TutorialContentType.Content)
+            if (contentType == TutorialContentType.Content)
             {
                 background = Resource.Color.white;
                 navigationBackground = Resource.Drawable.pop_up_button_background;
                 textColor = Resource.Color.blue1;
             }
-            else if (image == TutorialContentType.Instructions)
+            else if (contentType == TutorialContentType.Instructions)
             {
                 background = Resource.Color.white;
                 navigationBackground = Resource.Drawable.pop_up_button_background;

@@ -72,11 +72,11 @@ namespace Talvetix.IPS.Droid.Services
             this.DoOnActivity(
                 activity =>
                 {
-                    var graphLayout = ((IGraphView)activity).GetGraph(fileToSend.Name) as IPSGraph;
-                    var byteArray = graphLayout.Image;
+                    var graph = ((IGraphView)activity).GetGraph(fileToSend.Name) as IPSGraph;
+                    var graphImage = graph.Image;
 
                     string cacheDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                    fileToSend.FileName = byteArray.CacheBitmap(cacheDir, fileToSend.FileName);
+                    fileToSend.FileName = graphImage.CacheBitmap(cacheDir, fileToSend.FileName);
                 });
 
             this.ShareFile(fileToSend);

@@ -87,10 +87,10 @@ namespace Talvetix.IPS.Droid.Views
 
         protected ImageButton SetupLeftMenuButton(int drawable)
         {
-            ImageButton backMenuButton = SupportActionBar.CustomView.FindViewById<ImageButton>(Resource.Id.actionBarLeftMenuButton);
-            backMenuButton.SetImageResource(drawable);
-            backMenuButton.Visibility = ViewStates.Visible;
-            return backMenuButton;
+            ImageButton leftMenuButton = SupportActionBar.CustomView.FindViewById<ImageButton>(Resource.Id.actionBarLeftMenuButton);
+            leftMenuButton.SetImageResource(drawable);
+            leftMenuButton.Visibility = ViewStates.Visible;
+            return leftMenuButton;
         }
 
         protected ImageButton SetupRightMenuButton(int drawable)
@@ -206,7 +206,7 @@ namespace Talvetix.IPS.Droid.Views
         {
             base.OnViewModelSet();
             // Ties the view model's LastError to this activity so errors surface on screen.
-            this.BaseViewModel.BindLastError(this, ViewModel => ViewModel.LastError);
+            this.BaseViewModel.BindLastError(this, vm => vm.LastError);
         }
 
         protected void HudMessageQueue_HUDChangeEvent(object sender, HUDEventArgs e)

@@ -65,7 +65,7 @@ namespace Talvetix.IPS.Droid.Views
             this.SetupSecondaryScreen("BeaconIIAdvancedConfigViewModel.Title", BaseViewModel.CloseCommand);
             this.ConfigureEditTextDoneActions();
             this.ConfigureInputFiltersEditText();
-            this.ConfigureLooseFocusEditText();
+            this.ConfigureLostFocusEditText();
             this.ConfigureButtonActions();
         }
 
@@ -146,7 +146,7 @@ namespace Talvetix.IPS.Droid.Views
         /// Each field is validated when it loses focus, so errors show while the user moves between
         /// fields and not only on Save.
         /// </summary>
-        private void ConfigureLooseFocusEditText()
+        private void ConfigureLostFocusEditText()
         {
             var readingsPerAverage = this.FindViewById<EditText>(Resource.Id.readings_per_average);
             var runtimeVibration = this.FindViewById<EditText>(Resource.Id.runtime_vibration);
@@ -208,7 +208,7 @@ namespace Talvetix.IPS.Droid.Views
         /// </summary>
         private void ConfigureInputFiltersEditText()
         {
-            var runtimeVibration = (TextView)this.FindViewById<EditText>(Resource.Id.runtime_vibration);
+            var runtimeVibration = this.FindViewById<EditText>(Resource.Id.runtime_vibration);
             var alarmResetDuration = this.FindViewById<EditText>(Resource.Id.runtime_alarm_reset_duration);
 
             // The decimal separator comes from the current culture, so a comma-decimal locale

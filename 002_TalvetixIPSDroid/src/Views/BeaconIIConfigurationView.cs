@@ -63,7 +63,7 @@ namespace Talvetix.IPS.Droid.Views
             // would get null before the layout is inflated.
             ConfigureEditTextDoneActions();
             ConfigureInputFiltersEditText();
-            ConfigureLooseFocusEditText();
+            ConfigureLostFocusEditText();
             ConfigureButtonActions();
         }
 
@@ -91,16 +91,15 @@ namespace Talvetix.IPS.Droid.Views
         /// </summary>
         void ShowAlert()
         {
-            AlertDialog.Builder alert = new AlertDialog.Builder(this);
-            AlertDialog alertDia = alert.Create();
-            alertDia.SetTitle(GetText("Common.Error"));
-            alertDia.SetMessage(GetText("ErrorMessage.TextField"));
+            AlertDialog alert = new AlertDialog.Builder(this).Create();
+            alert.SetTitle(GetText("Common.Error"));
+            alert.SetMessage(GetText("ErrorMessage.TextField"));
             // The OK button only closes the dialog; the error marks stay on the fields.
-            alertDia.SetButton2(GetText("Common.Ok"), (c, ev) =>
+            alert.SetButton2(GetText("Common.Ok"), (c, ev) =>
             {
                 return;
             });
-            alertDia.Show();
+            alert.Show();
         }
 
         /// <summary>
@@ -159,7 +158,7 @@ namespace Talvetix.IPS.Droid.Views
         /// <summary>
         /// Configures the loose focus edit text.
         /// </summary>
-        void ConfigureLooseFocusEditText()
+        void ConfigureLostFocusEditText()
         {
             var lowVibrationEditText = FindViewById<EditText>(Resource.Id.low_vibration_edit_text);
             var highVibrationEditText = FindViewById<EditText>(Resource.Id.high_vibration_edit_text);
@@ -244,7 +243,7 @@ namespace Talvetix.IPS.Droid.Views
         /// </summary>
         void ConfigureInputFiltersEditText()
         {
-            var lowVibrationEditText = (TextView)FindViewById<EditText>(Resource.Id.low_vibration_edit_text);
+            var lowVibrationEditText = FindViewById<EditText>(Resource.Id.low_vibration_edit_text);
             var highVibrationEditText = FindViewById<EditText>(Resource.Id.high_vibration_edit_text);
             var lowTempEditText = FindViewById<EditText>(Resource.Id.low_temperature_edit_text);
 

@@ -55,7 +55,7 @@ namespace Talvetix.IPS.Droid.Views
         {
             base.OnPause();
 
-            ((Talvetix.IPS.Core.ViewModels.BaseViewModel)(object)this.MyViewModel).LoadingComplete -= BeaconTrendGraphView_LoadingComplete;
+            ((Talvetix.IPS.Core.ViewModels.BaseViewModel)this.MyViewModel).LoadingComplete -= BeaconTrendGraphView_LoadingComplete;
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Talvetix.IPS.Droid.Views
         protected override void OnResume()
         {
             base.OnResume();
-            ((Talvetix.IPS.Core.ViewModels.BaseViewModel)(object)this.MyViewModel).LoadingComplete += BeaconTrendGraphView_LoadingComplete;
+            ((Talvetix.IPS.Core.ViewModels.BaseViewModel)this.MyViewModel).LoadingComplete += BeaconTrendGraphView_LoadingComplete;
         }
 
         void BeaconTrendGraphView_LoadingComplete(object sender, EventArgs e)

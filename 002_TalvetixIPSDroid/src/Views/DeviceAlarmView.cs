@@ -26,8 +26,8 @@ namespace Talvetix.IPS.Droid.Views
 
 		private void SetupDeleteStoredAlarmsButton()
 		{
-			var trash_button = SetupRightMenuButton(Resource.Drawable.ic_trash);
-			trash_button.Click += (o, e) => MyViewModel.DeleteAlarmsCommand.Execute();
+			var trashButton = SetupRightMenuButton(Resource.Drawable.ic_trash);
+			trashButton.Click += (o, e) => MyViewModel.DeleteAlarmsCommand.Execute();
 		}
 	}
 }

@@ -5,12 +5,13 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Support.V4.Content;
 using Android.Widget;
+using Talvetix.IPS.Core;
 using Talvetix.IPS.Core.ViewModels;
 
 namespace Talvetix.IPS.Droid.Views
 {
 	/// <summary>
-	/// Export screen; it waits for the result of a share activity started with request code 101.
+	/// Export screen; it waits for the result of a share activity started with request code ShareActionCode.ShareReadings.
 	/// </summary>
 	[Activity(Label = "Beacon Export", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class DeviceExportView : BaseView
@@ -26,7 +27,7 @@ namespace Talvetix.IPS.Droid.Views
 		protected async override void OnActivityResult(int requestCode, Result resultCode, Intent data)
 		{
 			// Results for other request codes are ignored and not passed to the base class.
-			if (requestCode == 101)
+			if (requestCode == AppConfiguration.ShareActionCode.ShareReadings)
 			{
 				base.OnActivityResult(requestCode, resultCode, data);
 				// async void, so an exception from SharingComplete is raised on the UI thread and

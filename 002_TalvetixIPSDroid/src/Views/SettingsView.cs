@@ -45,7 +45,7 @@ namespace Talvetix.IPS.Droid.Views
             SetupEventHandlers();
 
             ConfigureEditTextDoneActions();
-            ConfigureLooseFocusEditText();
+            ConfigureLostFocusEditText();
             ConfigureButtonActions();
         }
 
@@ -119,7 +119,7 @@ namespace Talvetix.IPS.Droid.Views
             }
         }
 
-        private void ConfigureLooseFocusEditText()
+        private void ConfigureLostFocusEditText()
         {
             EditText daysWithoutReadingsEditText = FindViewById<EditText>(Resource.Id.settings_days_without_readings);
             daysWithoutReadingsEditText.FocusChange += (sender, e) => handlerEditTextLostFocusEvent(sender, e);
@@ -204,28 +204,28 @@ namespace Talvetix.IPS.Droid.Views
         /// </summary>
         private Tuple<double, double> GetMinMaxValuesForSelectedTextField(TextFieldEnum textFieldType)
         {
-            double minValueFormValiation;
-            double maxValueFromValidation;
+            double minValue;
+            double maxValue;
 
             switch (textFieldType)
             {
                 case TextFieldEnum.devicesTimeOutFromOpenedService:
-                    minValueFormValiation = MyViewModel.DefaultLowReadingDays;
-                    maxValueFromValidation = MyViewModel.DefaultHighReadingDays;
+                    minValue = MyViewModel.DefaultLowReadingDays;
+                    maxValue = MyViewModel.DefaultHighReadingDays;
                     break;
                 case TextFieldEnum.alertTimeOutFromOpenedService:
-                    minValueFormValiation = MyViewModel.DefaultLowNoiseReductionValue;
-                    maxValueFromValidation = MyViewModel.DefaultHighNoiseReductionValue;
+                    minValue = MyViewModel.DefaultLowNoiseReductionValue;
+                    maxValue = MyViewModel.DefaultHighNoiseReductionValue;
                     break;
                 case TextFieldEnum.alertTimeOutFromOpenedServiceMetric:
-                    minValueFormValiation = MyViewModel.DefaultLowNoiseReductionMetricValue;
-                    maxValueFromValidation = MyViewModel.DefaultHighNoiseReductionMetricValue;
+                    minValue = MyViewModel.DefaultLowNoiseReductionMetricValue;
+                    maxValue = MyViewModel.DefaultHighNoiseReductionMetricValue;
                     break;
                 default:
                     throw new Exception("Text Field is Not Recognized");
             }
 
-            return new Tuple<double, double>(minValueFormValiation, maxValueFromValidation);
+            return new Tuple<double, double>(minValue, maxValue);
         }
 
         /// <summary>
@@ -272,14 +272,14 @@ namespace Talvetix.IPS.Droid.Views
         /// </summary>
         private void ConfigureInputFiltersEditText()
         {
-            TextView alertIfNoNoiseMotionEditText = (TextView)FindViewById<EditText>(Resource.Id.settings_alert_if_no_noise_or_motion);
+            TextView alertIfNoNoiseMotionEditText = FindViewById<EditText>(Resource.Id.settings_alert_if_no_noise_or_motion);
             alertIfNoNoiseMotionEditText.KeyListener = DigitsKeyListener.GetInstance("0123456789" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator); 
             alertIfNoNoiseMotionEditText.SetFilters(new IInputFilter[] 
             { 
                 new DecimalFilter(1,3)
             });
 
-            TextView alertIfNoNoiseMotionMetricEditText = (TextView)FindViewById<EditText>(Resource.Id.settings_unit_of_time_alert_if_no_noise_or_motion);
+            TextView alertIfNoNoiseMotionMetricEditText = FindViewById<EditText>(Resource.Id.settings_unit_of_time_alert_if_no_noise_or_motion);
             alertIfNoNoiseMotionMetricEditText.KeyListener = DigitsKeyListener.GetInstance("0123456789" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator); 
             alertIfNoNoiseMotionMetricEditText.SetFilters(new IInputFilter[] 
             { 

@@ -102,10 +102,10 @@ namespace Talvetix.IPS.Droid.Views
 
         void SetClickAction()
         {
-            var setupPhroneButton = FindViewById<Button>(Resource.Id.tutorial_begin_pairing);
+            var setupPhoneButton = FindViewById<Button>(Resource.Id.tutorial_begin_pairing);
             var position = TutorialViewModel.Position;
 
-            if (setupPhroneButton != null)
+            if (setupPhoneButton != null)
             {
                 // The begin-pairing button advances on pages 0 and 1 and finishes the tutorial on
                 // the last page; on other pages the click handler is removed.
@@ -113,12 +113,12 @@ namespace Talvetix.IPS.Droid.Views
                 {
                     // This runs on every page selection, so any earlier Action_Click is removed
                     // first and the button holds it once.
-                    setupPhroneButton.Click -= Action_Click;
-                    setupPhroneButton.Click += Action_Click;
+                    setupPhoneButton.Click -= Action_Click;
+                    setupPhoneButton.Click += Action_Click;
                 }
                 else
                 {
-                    setupPhroneButton.Click -= Action_Click;
+                    setupPhoneButton.Click -= Action_Click;
                 }
             }
         }
@@ -144,8 +144,7 @@ namespace Talvetix.IPS.Droid.Views
         void InvokeStartPageSelected()
         {
             // A simulated selection of page 0, with null as the sender.
-            ViewPager.PageSelectedEventArgs pagerSelectEvent = new ViewPager.PageSelectedEventArgs(0);
-            ViewPager_PageSelected(null, pagerSelectEvent);
+            ViewPager_PageSelected(null, new ViewPager.PageSelectedEventArgs(0));
         }
 
         /// <summary>
