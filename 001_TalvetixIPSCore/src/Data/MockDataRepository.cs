@@ -325,9 +325,9 @@ namespace Talvetix.IPS.Core.Data
             string resourceName = "Talvetix.IPS.Core.Data.Files.BeaconIIReadings.txt";
             string line = string.Empty;
 
-            var sealBeacons = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.BeaconII)).ToList();
+            var beaconIIs = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.BeaconII)).ToList();
 
-            foreach (Beacon beacon in sealBeacons)
+            foreach (Beacon beacon in beaconIIs)
             {
                 Stream stream = assembly.GetManifestResourceStream(resourceName);
                 using (var reader = new StreamReader(stream))
@@ -347,9 +347,9 @@ namespace Talvetix.IPS.Core.Data
             string resourceName = "Talvetix.IPS.Core.Data.Files.SealBeaconReadings.txt";
             string line = string.Empty;
 
-            var beaconIIs = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.Seal)).ToList();
+            var sealBeacons = (await _repository.SelectAsync<Beacon>(b => b.DeviceTypeId == DeviceTypeEnum.Seal)).ToList();
 
-            foreach (Beacon beacon in beaconIIs)
+            foreach (Beacon beacon in sealBeacons)
             {
                 Stream stream = assembly.GetManifestResourceStream(resourceName);
                 using (var reader = new StreamReader(stream))
